@@ -1,0 +1,158 @@
+using System.Collections;
+using Fenroro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Looping loading animation: two bars scroll continuously while a mask shrinks. It finishes once
+/// isLoading is false.
+/// </summary>
+public class ConnectingView : MonoBehaviour
+{
+    /// <summary>
+    /// Half the scroll span; a bar that passes +276 jumps back 552 to -276, so the two bars tile
+    /// the strip seamlessly.
+    /// </summary>
+    const float size = 276f;
+
+    [SerializeField] GameObject bar1;
+    [SerializeField] GameObject bar2;
+    [SerializeField] GameObject mask;
+    [SerializeField] GameObject[] dot;
+
+    [SerializeField] UnityEngine.UI.Text textE;
+
+    bool isLoading;
+
+
+    void Start()
+    {
+        LoadStart();
+    }
+
+    void Init()
+    {
+        bar1.transform.localPosition = Vector3.zero;
+        // Starts one width behind bar1, so the two bars together cover the view.
+        bar2.transform.localPosition = new Vector3(-276, 0);
+        mask.transform.localScale = new Vector3(1, 1, 1);
+
+        dot[0].SetActive(false);
+        dot[1].SetActive(false);
+        dot[2].SetActive(false);
+    }
+
+    //ロード開始:Start()から呼ばれます。
+    void LoadStart()
+    {
+        isLoading = true;
+        gameObject.SetActive(true);
+        Init();
+        StartCoroutine(Loading());
+    }
+
+    //ロード完了演出:完了したらfalseにしてください。
+    IEnumerator Loading()
+    {
+        float test = 0f;
+
+        int index = 0;
+        // Starts above the 0.1 threshold, so the first dot appears on the first frame.
+        float timer = 0.9f;
+
+        float timeout = 0;
+        // Nothing in the code shown sets isLoading to false, so this loop keeps running as long as
+        // the object stays active.
+        while (isLoading)
+        {
+            timeout += Time.deltaTime;
+
+
+
+            // 定常移動：バーは止まらずに移動し続ける演出用。
+            float speed = 300.0f * Time.deltaTime;
+            bar1.transform.localPosition += new Vector3(speed, 0f);
+            if (bar1.transform.localPosition.x >= size)
+            {
+                bar1.transform.localPosition -= new Vector3(552f, 0);
+            }
+            bar2.transform.localPosition += new Vector3(speed, 0f);
+            if (bar2.transform.localPosition.x >= size)
+            {
+                bar2.transform.localPosition -= new Vector3(552f, 0);
+            }
+
+
+
+            // ステータス表示バーの移動(アニメーション)。
+            test += Time.deltaTime / 5f;
+            if (test > 0.95f)
+            {
+                test = 0.95f;
+            }
+            mask.transform.localScale = new Vector3(1 - test, 1, 1);
+
+
+            timer += Time.deltaTime;
+            if (timer > 0.1f)
+            {
+                timer = 0;
+                // Dots light one at a time up to three, then all clear. Index -1 followed by ++
+                // restarts the cycle at 0.
+                if (index >= 3)
+                {
+                    index = -1;
+
+                    dot[0].SetActive(false);
+                    dot[1].SetActive(false);
+                    dot[2].SetActive(false);
+                }
+                else
+                {
+                    dot[index].SetActive(true);
+                }
+
+                index++;
+            }
+
+            yield return new WaitForEndOfFrame();
+        }
+
+
+        while (test < 1f)
+        {
+            // 定常移動：バーは止まらずに移動し続ける演出用。
+            float speed = 500.0f * Time.deltaTime;
+            bar1.transform.localPosition += new Vector3(speed, 0f);
+            if (bar1.transform.localPosition.x >= size)
+            {
+                bar1.transform.localPosition -= new Vector3(552f, 0);
+            }
+            bar2.transform.localPosition += new Vector3(speed, 0f);
+            if (bar2.transform.localPosition.x >= size)
+            {
+                bar2.transform.localPosition -= new Vector3(552f, 0);
+            }
+
+            // ステータス表示バーの移動(アニメーション)。
+            test += Time.deltaTime * 5f;
+            if (test > 1f)
+            {
+                test = 1f;
+            }
+            mask.transform.localScale = new Vector3(1 - test, 1, 1);
+
+            yield return new WaitForEndOfFrame();
+        }
+
+
+        while (isLoading)
+        {
+            yield return null;
+        }
+
+        gameObject.SetActive(false);
+
+        yield break;
+    }
+}
