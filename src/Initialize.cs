@@ -120,7 +120,7 @@ public class Initialize : MonoBehaviour
             }).AsUnitObservable();
             // Emits only once both requests finish; if either fails, the whole attempt fails and a
             // retry runs both again.
-            Observable.WhenAll<Unit>(first, second).Subscribe(outObserver).AddTo(compositeDisposable);
+            Observable.WhenAll(first, second).Subscribe(outObserver).AddTo(compositeDisposable);
             return compositeDisposable;
         });
     }

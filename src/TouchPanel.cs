@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Diagnostics;
 using System.Linq;
 using Obtanix;
-using Zenject;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Obtanix.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,7 +37,7 @@ namespace Fenroro.GameMain
 		{
 			// Closed icons slide 140 units off-screen: to the left for allies, to the right for
 			// enemies.
-			var toX = isOn ? 0f : 140f * ((teamId == TeamId.Ally) ? -1 : 1);
+			var toX = isOn ? 0f : 140f * ((teamId == CharacterManager.Instance.Player.TeamId) ? -1 : 1);
 			// Lerp by deltaTime*10 eases toward the target instead of moving at constant speed.
 			var newX = Mathf.Lerp(openButton.transform.localPosition.x, toX, Time.deltaTime * 10f);
 			openButton.transform.localPosition = new Vector3(newX, 0, 0);

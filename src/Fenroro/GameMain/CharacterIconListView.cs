@@ -90,10 +90,10 @@ namespace Fenroro.GameMain
 				var characters = CharacterContainer.Instance.Characters.ToArray();
 				foreach (var c in characters)
 				{
-					var parent = (c.TeamId == TeamId.Ally) ? allyIconParent : enemyIconParent;
+					var parent = (c.TeamId == player.TeamId) ? allyIconParent : enemyIconParent;
 					// Allies and enemies use separate prefabs; SetParent with false keeps the
 					// prefab's local layout.
-					var icon = Instantiate(c.TeamId == TeamId.Ally ? prefab : prefab2);
+					var icon = Instantiate(c.TeamId == player.TeamId ? prefab : prefab2);
 					icon.gameObject.SetActive(true);
 					icon.transform.SetParent(parent, false);
 					var sprite = SpeciesContainer.Instance.GetIcon(c.SpeciesId);

@@ -119,15 +119,15 @@ namespace Fenroro.GameMain
 
             CharacterManager.Instance.InitializeWithArgument(
                 new CharacterManagerArgs(
-                    getSpawnPoint: teamId =>
+                    characterInitialPositionProvider: teamId =>
                     {
                         TeamBase teamBase = GemManager.Instance.GetTeamBase(teamId);
-                        // Spawns within a 2-unit circle around the team base, lifted 1.2 up;
-                        // insideUnitCircle yields x and y, so the scatter lies in the XY plane.
-                        return teamBase.transform.position + (Vector3)UnityEngine.Random.insideUnitCircle * 2.0f +
+                        // Spawns within a 2-unit circle around the team base on the ground (XZ) plane, lifted 1.2 up.
+                        var scatter = UnityEngine.Random.insideUnitCircle * 2.0f;
+                        return teamBase.transform.position + new Vector3(scatter.x, 0f, scatter.y) +
                                Vector3.up * 1.2f;
                     },
-                    sendTeamIdRequest: () =>
+                    teamIdProvider: () =>
                         GlobalStateManager.Instance.NextTeamIdRequest.Send(new SerializableValue<int>(PhotonNetwork.player.ID))
                             .Select(x => x.Value)
                 )

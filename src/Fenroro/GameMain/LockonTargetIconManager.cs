@@ -199,7 +199,7 @@ namespace Fenroro.GameMain
             targetIcon.transform.SetParent(transform, false);
 
             // Any team other than RedTeam is coloured blue. Alpha comes from the prefab.
-            var color = target.TeamId == TeamId.RedTeam ? Color.red : Color.blue;
+            var color = target.TeamId == TeamId.Red ? Color.red : Color.blue;
             color.a = targetIcon.Color.a;
             targetIcon.Color = color;
 

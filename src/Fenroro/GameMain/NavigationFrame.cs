@@ -52,19 +52,19 @@ namespace Fenroro.GameMain
             {
                 return GemOwnerType.Player;
             }
-            else if (status.AllyHasAllyGem(isAlsoBase: false))
+            else if (status.AllyHasAllyGem(isTeamBase: false))
             {
                 return GemOwnerType.Ally;
             }
-            else if (status.EnemyHasAllyGem(isAlsoBase: false))
+            else if (status.EnemyHasAllyGem(isTeamBase: false))
             {
                 return GemOwnerType.Enemy;
             }
-            else if (status.AllyHasAllyGem(isAlsoBase: true))
+            else if (status.AllyHasAllyGem(isTeamBase: true))
             {
                 return GemOwnerType.AllyBase;
             }
-            else if (status.EnemyHasAllyGem(isAlsoBase: true))
+            else if (status.EnemyHasAllyGem(isTeamBase: true))
             {
                 return GemOwnerType.EnemyBase;
             }
@@ -83,19 +83,19 @@ namespace Fenroro.GameMain
             {
                 return GemOwnerType.Player;
             }
-            else if (status.AllyHasEnemyGem(isAlsoBase: false))
+            else if (status.AllyHasEnemyGem(isTeamBase: false))
             {
                 return GemOwnerType.Ally;
             }
-            else if (status.EnemyHasEnemyGem(isAlsoBase: false))
+            else if (status.EnemyHasEnemyGem(isTeamBase: false))
             {
                 return GemOwnerType.Enemy;
             }
-            else if (status.AllyHasEnemyGem(isAlsoBase: true))
+            else if (status.AllyHasEnemyGem(isTeamBase: true))
             {
                 return GemOwnerType.AllyBase;
             }
-            else if (status.EnemyHasEnemyGem(isAlsoBase: true))
+            else if (status.EnemyHasEnemyGem(isTeamBase: true))
             {
                 return GemOwnerType.EnemyBase;
             }

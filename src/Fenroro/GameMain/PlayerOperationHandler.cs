@@ -1,7 +1,6 @@
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
-using Obtanix.Utils;
 using BriteVia;
 using Fenroro.GameMain.CharacterComponent;
 using UnityEngine.Events;

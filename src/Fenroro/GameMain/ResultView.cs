@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using Obtanix;
 using Obtanix.Photon;
-using Fenroro.GameMain.UI;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

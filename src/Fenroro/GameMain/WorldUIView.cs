@@ -1,9 +1,6 @@
-using Zenject;
 using UnityEngine;
-using Fenroro.GameMain.EventMessages;
 using Obtanix;
 using Obtanix.Photon;
-using Obtanix.Photon.ValueObjects;
 using UniRx;
 using Photon;
 

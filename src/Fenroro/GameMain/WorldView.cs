@@ -1,8 +1,6 @@
-using Zenject;
 using Photon;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Fenroro.GameMain.Services;
 
 namespace Fenroro.GameMain
 {

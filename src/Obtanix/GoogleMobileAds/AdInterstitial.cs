@@ -2,6 +2,7 @@ using GoogleMobileAds.Api;
 
 using UnityEngine;
 
+using System;
 using UniRx;
 
 namespace Obtanix.GoogleMobileAds

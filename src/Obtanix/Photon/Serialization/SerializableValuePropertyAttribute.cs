@@ -5,7 +5,7 @@ namespace Obtanix.Photon.Serialization
     /// <summary>
     /// <see cref="ISerializableValue"/>実装クラスから値を取り出すための<see cref="Attribute"/>
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Property, Inherited = false, AllowMultiple = false)]
     public class SerializableValuePropertyAttribute : Attribute
     {
         public SerializableValuePropertyAttribute(int index)
