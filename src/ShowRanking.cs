@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Obtanix;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
+using System;
 using UniRx;
 
 /// <summary>

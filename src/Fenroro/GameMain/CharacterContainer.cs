@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System;
 using UniRx;
 using UnityEngine;
 using UniRx.Triggers;

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 using Obtanix;
 using Obtanix.Photon;
+using System;
 using UniRx;
 
 namespace Fenroro.GameMain

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using Fenroro.GameMain;
+using System;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
+using Random = UnityEngine.Random;
 using HeyPhoton = Obtanix.Photon;
 
 namespace Fenroro.GameMain

@@ -112,7 +112,7 @@ namespace Fenroro.GameMain
             if (stream.isWriting)
             {
                 // MasterClientのみ送信できる
-                stream.SendNext(teamIdMap);
+                stream.SendNext(teamIdMap.ToDictionary(x => x.Key, x => (int)x.Value));
             }
             else
             {

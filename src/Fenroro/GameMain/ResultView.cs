@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using Obtanix;
 using Obtanix.Photon;
+using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Obtanix;
 using Obtanix.Photon;
 using UniRx;
-using Photon;
 
 namespace Fenroro.GameMain
 {

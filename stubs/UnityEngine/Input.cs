@@ -1,0 +1,313 @@
+// Part of the Unity engine stand-in: Input fed by EngineHost.SetKey/SetMouse, Touch, KeyCode.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4,
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        // Changes queued by EngineHost, applied at the start of the next frame.
+        static readonly List<(KeyCode, bool)> queuedKeys = new List<(KeyCode, bool)>();
+        static readonly List<(Vector3, bool)> queuedMouse = new List<(Vector3, bool)>();
+
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressedThisFrame = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> releasedThisFrame = new HashSet<KeyCode>();
+        static Vector3 mouse;
+        static Vector3 previousMouse;
+        static Touch[] currentTouches = new Touch[0];
+
+        internal static void QueueKey(KeyCode key, bool down)
+        {
+            queuedKeys.Add((key, down));
+        }
+
+        internal static void QueueMouse(Vector3 position, bool buttonDown)
+        {
+            queuedMouse.Add((position, buttonDown));
+        }
+
+        internal static void Clear()
+        {
+            queuedKeys.Clear();
+            queuedMouse.Clear();
+            held.Clear();
+            pressedThisFrame.Clear();
+            releasedThisFrame.Clear();
+            mouse = Vector3.zero;
+            previousMouse = Vector3.zero;
+            currentTouches = new Touch[0];
+        }
+
+        internal static void BeginFrame()
+        {
+            pressedThisFrame.Clear();
+            releasedThisFrame.Clear();
+            foreach (var (key, down) in queuedKeys)
+            {
+                Apply(key, down);
+            }
+            queuedKeys.Clear();
+
+            previousMouse = mouse;
+            bool wasDown = held.Contains(KeyCode.Mouse0);
+            foreach (var (position, down) in queuedMouse)
+            {
+                mouse = position;
+                Apply(KeyCode.Mouse0, down);
+            }
+            queuedMouse.Clear();
+
+            // One touch while the button is down, and on the frame it is released.
+            TouchPhase phase;
+            if (pressedThisFrame.Contains(KeyCode.Mouse0))
+            {
+                phase = TouchPhase.Began;
+            }
+            else if (releasedThisFrame.Contains(KeyCode.Mouse0))
+            {
+                phase = TouchPhase.Ended;
+            }
+            else if (held.Contains(KeyCode.Mouse0))
+            {
+                phase = mouse != previousMouse ? TouchPhase.Moved : TouchPhase.Stationary;
+            }
+            else
+            {
+                currentTouches = new Touch[0];
+                return;
+            }
+            Touch touch = new Touch();
+            touch.fingerId = 0;
+            touch.position = new Vector2(mouse.x, mouse.y);
+            touch.deltaPosition = wasDown ? new Vector2(mouse.x - previousMouse.x, mouse.y - previousMouse.y) : Vector2.zero;
+            touch.phase = phase;
+            currentTouches = new[] { touch };
+        }
+
+        static void Apply(KeyCode key, bool down)
+        {
+            if (down && held.Add(key))
+            {
+                pressedThisFrame.Add(key);
+            }
+            else if (!down && held.Remove(key))
+            {
+                releasedThisFrame.Add(key);
+            }
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return held.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return pressedThisFrame.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return releasedThisFrame.Contains(key);
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return held.Contains(KeyCode.Mouse0 + button);
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return pressedThisFrame.Contains(KeyCode.Mouse0 + button);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return releasedThisFrame.Contains(KeyCode.Mouse0 + button);
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return mouse; }
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            return 0f;
+        }
+
+        public static int touchCount
+        {
+            get { return currentTouches.Length; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return (Touch[])currentTouches.Clone(); }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return currentTouches[index];
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Clear = 12,
+        Return = 13,
+        Pause = 19,
+        Escape = 27,
+        Space = 32,
+        Exclaim = 33,
+        DoubleQuote = 34,
+        Hash = 35,
+        Dollar = 36,
+        Ampersand = 38,
+        Quote = 39,
+        LeftParen = 40,
+        RightParen = 41,
+        Asterisk = 42,
+        Plus = 43,
+        Comma = 44,
+        Minus = 45,
+        Period = 46,
+        Slash = 47,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        Colon = 58,
+        Semicolon = 59,
+        Less = 60,
+        Equals = 61,
+        Greater = 62,
+        Question = 63,
+        At = 64,
+        LeftBracket = 91,
+        Backslash = 92,
+        RightBracket = 93,
+        Caret = 94,
+        Underscore = 95,
+        BackQuote = 96,
+        A = 97,
+        B = 98,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        G = 103,
+        H = 104,
+        I = 105,
+        J = 106,
+        K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
+        O = 111,
+        P = 112,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        U = 117,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        Delete = 127,
+        Keypad0 = 256,
+        Keypad1 = 257,
+        Keypad2 = 258,
+        Keypad3 = 259,
+        Keypad4 = 260,
+        Keypad5 = 261,
+        Keypad6 = 262,
+        Keypad7 = 263,
+        Keypad8 = 264,
+        Keypad9 = 265,
+        KeypadPeriod = 266,
+        KeypadDivide = 267,
+        KeypadMultiply = 268,
+        KeypadMinus = 269,
+        KeypadPlus = 270,
+        KeypadEnter = 271,
+        KeypadEquals = 272,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Insert = 277,
+        Home = 278,
+        End = 279,
+        PageUp = 280,
+        PageDown = 281,
+        F1 = 282,
+        F2 = 283,
+        F3 = 284,
+        F4 = 285,
+        F5 = 286,
+        F6 = 287,
+        F7 = 288,
+        F8 = 289,
+        F9 = 290,
+        F10 = 291,
+        F11 = 292,
+        F12 = 293,
+        F13 = 294,
+        F14 = 295,
+        F15 = 296,
+        Numlock = 300,
+        CapsLock = 301,
+        ScrollLock = 302,
+        RightShift = 303,
+        LeftShift = 304,
+        RightControl = 305,
+        LeftControl = 306,
+        RightAlt = 307,
+        LeftAlt = 308,
+        LeftCommand = 310,
+        LeftWindows = 311,
+        RightWindows = 312,
+        AltGr = 313,
+        Help = 315,
+        Print = 316,
+        SysReq = 317,
+        Break = 318,
+        Menu = 319,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325,
+        Mouse3 = 326,
+        Mouse4 = 327,
+        Mouse5 = 328,
+        Mouse6 = 329,
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.AudioSource and AudioClip: settings and play state are stored; no sound is made.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        private float m_Length;
+
+        public AudioClip()
+        {
+        }
+
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            m_Length = length;
+        }
+
+        public float length
+        {
+            get { return m_Length; }
+        }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+
+        public bool loop { get; set; }
+
+        public float volume { get; set; } = 1f;
+
+        public float pitch { get; set; } = 1f;
+
+        public bool mute { get; set; }
+
+        public bool playOnAwake { get; set; } = true;
+
+        // true from Play until Stop or Pause (clips do not run out here)
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void Pause()
+        {
+            isPlaying = false;
+        }
+
+        public void UnPause()
+        {
+            isPlaying = true;
+        }
+
+        // a one-shot does not change clip or isPlaying
+        public void PlayOneShot(AudioClip clip)
+        {
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+        }
+    }
+}
