@@ -47,7 +47,7 @@ namespace Obtanix.GoogleMobileAds
         private void OnLoaded(object sender, EventArgs e)
         {
             _logger.Log("OnLoaded");
-            _developLogger.Log("_loadSubject is", _loadSubject);
+            _developLogger.Log("_loadSubject is", (object)_loadSubject ?? "null");
 
             // Field is cleared before notifying, so a handler that calls RequestAsync again starts
             // a fresh load instead of joining the finished subject.
@@ -78,7 +78,7 @@ namespace Obtanix.GoogleMobileAds
         {
             _logger.Log("OnRewarded", e.Type, e.Amount);
 
-            _developLogger.Log("_rewardSubject is", _rewardSubject);
+            _developLogger.Log("_rewardSubject is", (object)_rewardSubject ?? "null");
 
             var temp = _rewardSubject;
             _rewardSubject = null;

@@ -5,10 +5,15 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Looping loading animation: two bars scroll continuously while a mask shrinks. It finishes once
-/// isLoading is false.
+/// isLoading is false (LoadEnd), then hides.
+/// The first view (the Initialize scene's) is the overlay kept across scenes, started and ended by
+/// the scenes through Instance; a later view (the Connecting scene's) plays from its Start until
+/// its scene goes.
 /// </summary>
-public class ConnectingView : MonoBehaviour
+public class NowLoading : MonoBehaviour
 {
+    public static NowLoading Instance { get; private set; }
+
     /// <summary>
     /// Half the scroll span; a bar that passes +276 jumps back 552 to -276, so the two bars tile
     /// the strip seamlessly.
@@ -25,9 +30,28 @@ public class ConnectingView : MonoBehaviour
     bool isLoading;
 
 
+    void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            // Hidden until a scene calls LoadStart.
+            gameObject.SetActive(false);
+        }
+    }
+
     void Start()
     {
-        LoadStart();
+        if (Instance != this)
+        {
+            LoadStart();
+        }
+    }
+
+    public void SetTextE(string text)
+    {
+        textE.text = text;
     }
 
     void Init()
@@ -42,8 +66,8 @@ public class ConnectingView : MonoBehaviour
         dot[2].SetActive(false);
     }
 
-    //ロード開始:Start()から呼ばれます。
-    void LoadStart()
+    //ロード開始
+    public void LoadStart()
     {
         isLoading = true;
         gameObject.SetActive(true);
@@ -51,7 +75,12 @@ public class ConnectingView : MonoBehaviour
         StartCoroutine(Loading());
     }
 
-    //ロード完了演出:完了したらfalseにしてください。
+    //ロード完了:アニメーションを終えて非表示にします。
+    public void LoadEnd()
+    {
+        isLoading = false;
+    }
+
     IEnumerator Loading()
     {
         float test = 0f;
@@ -61,8 +90,7 @@ public class ConnectingView : MonoBehaviour
         float timer = 0.9f;
 
         float timeout = 0;
-        // Nothing in the code shown sets isLoading to false, so this loop keeps running as long as
-        // the object stays active.
+        // Runs until LoadEnd sets isLoading false.
         while (isLoading)
         {
             timeout += Time.deltaTime;
