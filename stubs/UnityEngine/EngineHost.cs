@@ -597,6 +597,17 @@ namespace UnityEngine
             }
         }
 
+        // By reference: a destroyed Object equals every other destroyed one, so List.Remove could take
+        // another destroyed entry and leave this one behind.
+        static void RemoveReference<T>(List<T> list, T item) where T : class
+        {
+            int index = list.FindIndex(x => ReferenceEquals(x, item));
+            if (index >= 0)
+            {
+                list.RemoveAt(index);
+            }
+        }
+
         static void DestroyGameObjectNow(GameObject go)
         {
             List<GameObject> all = new List<GameObject>();
@@ -637,11 +648,11 @@ namespace UnityEngine
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb != null)
                     {
-                        behaviours.Remove(mb);
+                        RemoveReference(behaviours, mb);
                     }
                 }
                 g.destroyed = true;
-                gameObjects.Remove(g);
+                RemoveReference(gameObjects, g);
             }
         }
     }

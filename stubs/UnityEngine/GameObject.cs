@@ -235,7 +235,7 @@ namespace UnityEngine
             string[] parts = name.TrimStart('/').Split('/');
             foreach (GameObject go in EngineHost.LiveGameObjects())
             {
-                if (go.name != parts[0] || go.IsAsset || !go.activeInHierarchy)
+                if (go.destroyed || go.name != parts[0] || go.IsAsset || !go.activeInHierarchy)
                 {
                     continue;
                 }

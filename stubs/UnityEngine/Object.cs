@@ -33,7 +33,8 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object otherObject = other as Object;
-            if (otherObject == null && other != null)
+            // Only an Object can equal an Object; a destroyed one still equals a destroyed one (as in Unity).
+            if (otherObject == null && other != null && !(other is Object))
             {
                 return false;
             }
