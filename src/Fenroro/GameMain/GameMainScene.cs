@@ -410,6 +410,7 @@ namespace Fenroro.GameMain
                 {
                     if (GameManager.HasInstance)
                     {
+                        AdUtility.ShowInterstitial();
                         Back(false);
                     }
                 }

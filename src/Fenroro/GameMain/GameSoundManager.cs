@@ -61,10 +61,9 @@ namespace Fenroro.GameMain
         /// <param name="id">ID</param>
         public void PlaySE(GameSEId id)
         {
+            // With SE off no effect plays; the shared AudioSource keeps playing the BGM.
             if (!OptionSetting.SE)
             {
-                // With SE off this also stops the shared AudioSource, which plays the BGM too.
-                audioSource.Stop();
                 return;
             }
 

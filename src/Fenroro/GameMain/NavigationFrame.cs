@@ -12,7 +12,7 @@ namespace Fenroro.GameMain
         public bool Visible
         {
             get { return this.gameObject.activeSelf; }
-            set { this.gameObject.SetActive(false); }
+            set { this.gameObject.SetActive(value); }
         }
 
         [SerializeField]
