@@ -23,24 +23,6 @@ namespace UniRx
             return disposable;
         }
 
-        // Disposed when the GameObject is destroyed; a missing or destroyed GameObject disposes it at once.
-        public static T AddTo<T>(this T disposable, GameObject gameObject)
-            where T : IDisposable
-        {
-            if (gameObject == null)
-            {
-                disposable.Dispose();
-                return disposable;
-            }
-            var trigger = gameObject.GetComponent<ObservableDestroyTrigger>();
-            if (trigger == null)
-            {
-                trigger = gameObject.AddComponent<ObservableDestroyTrigger>();
-            }
-            trigger.AddDisposableOnDestroy(disposable);
-            return disposable;
-        }
-
         public static T AddTo<T>(this T disposable, Component gameObjectComponent)
             where T : IDisposable
         {
@@ -49,7 +31,15 @@ namespace UniRx
                 disposable.Dispose();
                 return disposable;
             }
-            return AddTo(disposable, gameObjectComponent.gameObject);
+            // Disposed when the GameObject is destroyed.
+            var gameObject = gameObjectComponent.gameObject;
+            var trigger = gameObject.GetComponent<ObservableDestroyTrigger>();
+            if (trigger == null)
+            {
+                trigger = gameObject.AddComponent<ObservableDestroyTrigger>();
+            }
+            trigger.AddDisposableOnDestroy(disposable);
+            return disposable;
         }
     }
 }

@@ -79,16 +79,6 @@ namespace UniRx
             return FrameTimer(period, period);
         }
 
-        public static IObservable<long> Timer(TimeSpan dueTime)
-        {
-            return FrameTimer(dueTime, null);
-        }
-
-        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
-        {
-            return FrameTimer(dueTime, period);
-        }
-
         static IObservable<long> FrameTimer(TimeSpan dueTime, TimeSpan? period)
         {
             return RxObservable.Create<long>(observer =>

@@ -11,11 +11,6 @@ namespace UniRx
     {
         readonly System.Reactive.Subjects.Subject<T> inner = new System.Reactive.Subjects.Subject<T>();
 
-        public bool HasObservers
-        {
-            get { return inner.HasObservers; }
-        }
-
         public void OnNext(T value)
         {
             inner.OnNext(value);
@@ -82,88 +77,4 @@ namespace UniRx
         }
     }
 
-    public sealed class BehaviorSubject<T> : ISubject<T>, IDisposable
-    {
-        readonly System.Reactive.Subjects.BehaviorSubject<T> inner;
-
-        public BehaviorSubject(T defaultValue)
-        {
-            inner = new System.Reactive.Subjects.BehaviorSubject<T>(defaultValue);
-        }
-
-        public T Value
-        {
-            get { return inner.Value; }
-        }
-
-        public bool HasObservers
-        {
-            get { return inner.HasObservers; }
-        }
-
-        public void OnNext(T value)
-        {
-            inner.OnNext(value);
-        }
-
-        public void OnError(Exception error)
-        {
-            inner.OnError(error);
-        }
-
-        public void OnCompleted()
-        {
-            inner.OnCompleted();
-        }
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            return inner.Subscribe(observer);
-        }
-
-        public void Dispose()
-        {
-            inner.Dispose();
-        }
-    }
-
-    public sealed class AsyncSubject<T> : ISubject<T>, IDisposable
-    {
-        readonly System.Reactive.Subjects.AsyncSubject<T> inner = new System.Reactive.Subjects.AsyncSubject<T>();
-
-        public T Value
-        {
-            get { return inner.GetResult(); }
-        }
-
-        public bool IsCompleted
-        {
-            get { return inner.IsCompleted; }
-        }
-
-        public void OnNext(T value)
-        {
-            inner.OnNext(value);
-        }
-
-        public void OnError(Exception error)
-        {
-            inner.OnError(error);
-        }
-
-        public void OnCompleted()
-        {
-            inner.OnCompleted();
-        }
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            return inner.Subscribe(observer);
-        }
-
-        public void Dispose()
-        {
-            inner.Dispose();
-        }
-    }
 }

@@ -15,15 +15,6 @@ namespace UniRx.Triggers
             return GetOrAdd<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
         }
 
-        public static IObservable<Unit> UpdateAsObservable(this GameObject gameObject)
-        {
-            if (gameObject == null)
-            {
-                return Observable.Empty<Unit>();
-            }
-            return GetOrAdd<ObservableUpdateTrigger>(gameObject).UpdateAsObservable();
-        }
-
         public static IObservable<Unit> OnDestroyAsObservable(this Component component)
         {
             if (component == null || component.gameObject == null)
@@ -31,15 +22,6 @@ namespace UniRx.Triggers
                 return Observable.ReturnUnit();
             }
             return GetOrAdd<ObservableDestroyTrigger>(component.gameObject).OnDestroyAsObservable();
-        }
-
-        public static IObservable<Unit> OnDestroyAsObservable(this GameObject gameObject)
-        {
-            if (gameObject == null)
-            {
-                return Observable.ReturnUnit();
-            }
-            return GetOrAdd<ObservableDestroyTrigger>(gameObject).OnDestroyAsObservable();
         }
 
         static T GetOrAdd<T>(GameObject gameObject)
