@@ -71,7 +71,9 @@ namespace Player
 
         /// <summary>
         /// Runs one command line and returns its output ("" when it has none). After each command but
-        /// wait, screen and quit one frame runs, so its effects show.
+        /// wait, screen and quit one frame runs, so its effects show. A command's NAME may be NAME#k for
+        /// the k-th active object of that name (from 1, in the order screen lists them), e.g. the clones
+        /// "click LockonTargetIcon(Clone)#2".
         /// </summary>
         public string Execute(string commandLine)
         {
@@ -277,7 +279,8 @@ namespace Player
 
         /// <summary>
         /// The scene's name, each active Text, InputField, Toggle, Slider, Scrollbar and Button (with its
-        /// label) by GameObject name with its value, then each active object with a renderer and its position.
+        /// label) by GameObject name with its value, then each active object with a renderer and its position,
+        /// then each active AudioSource: its clip while playing, and the last one-shot clip it played.
         /// </summary>
         public string Screen()
         {
@@ -317,6 +320,12 @@ namespace Player
             {
                 var p = r.transform.position;
                 s.AppendLine("Renderer " + r.gameObject.name + ": (" + Format(p.x) + ", " + Format(p.y) + ", " + Format(p.z) + ")");
+            }
+            foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                var state = a.isPlaying ? "playing " + Quote(a.clip != null ? a.clip.name : "") : "stopped";
+                var oneShot = a.LastOneShot != null ? ", last one-shot " + Quote(a.LastOneShot.name) : "";
+                s.AppendLine("AudioSource " + a.gameObject.name + ": " + state + oneShot);
             }
             return s.ToString().TrimEnd('\n');
         }
@@ -366,9 +375,17 @@ namespace Player
             return new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
         }
 
+        // The active object of this name, or by NAME#k the k-th (from 1) of that name.
         private static GameObject Named(string name)
         {
             var go = GameObject.Find(name);
+            var mark = name.LastIndexOf('#');
+            int k;
+            if (go == null && mark > 0 && int.TryParse(name.Substring(mark + 1), out k) && k > 0)
+            {
+                var same = Array.FindAll(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name == name.Substring(0, mark));
+                go = k <= same.Length ? same[k - 1] : null;
+            }
             if (go == null)
             {
                 throw new ArgumentException("no active object named " + name);

@@ -58,13 +58,19 @@ namespace UnityEngine
             isPlaying = true;
         }
 
+        // The stand-in's record, not Unity's API: the clip of the last PlayOneShot (null before any),
+        // so that sound effects can be observed.
+        public AudioClip LastOneShot { get; private set; }
+
         // a one-shot does not change clip or isPlaying
         public void PlayOneShot(AudioClip clip)
         {
+            LastOneShot = clip;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
+            LastOneShot = clip;
         }
     }
 }
