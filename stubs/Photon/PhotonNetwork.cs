@@ -84,11 +84,6 @@ public static class PhotonNetwork
         get { return (isOfflineMode || currentRoom != null) ? new[] { localPlayer } : new PhotonPlayer[0]; }
     }
 
-    public static PhotonPlayer[] otherPlayers
-    {
-        get { return new PhotonPlayer[0]; }
-    }
-
     public static bool isMasterClient
     {
         get { return isOfflineMode || currentRoom != null; }
@@ -364,16 +359,6 @@ public static class PhotonNetwork
     {
         object[] data;
         return instantiationData.TryGetValue(instantiationId, out data) ? data : null;
-    }
-
-    public static void Destroy(PhotonView targetView)
-    {
-        if (targetView == null)
-        {
-            Debug.LogError("Destroy(targetPhotonView) failed, cause targetPhotonView is null.");
-            return;
-        }
-        Destroy(targetView.gameObject);
     }
 
     public static void Destroy(GameObject targetGo)

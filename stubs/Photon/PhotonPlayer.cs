@@ -24,12 +24,6 @@ public class PhotonPlayer
         set { nickName = value ?? string.Empty; }
     }
 
-    public string NickName
-    {
-        get { return name; }
-        set { name = value; }
-    }
-
     public bool isMasterClient
     {
         get { return isLocal && PhotonNetwork.isMasterClient; }

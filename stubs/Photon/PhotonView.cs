@@ -43,11 +43,6 @@ public class PhotonView : Photon.MonoBehaviour
         get { return viewIdField / PhotonNetwork.MAX_VIEW_IDS == 0; }
     }
 
-    public PhotonPlayer owner
-    {
-        get { return ownerId == PhotonNetwork.player.ID ? PhotonNetwork.player : null; }
-    }
-
     /// <summary>
     /// Owned by the local player, or a scene object while this client is master.
     /// </summary>
@@ -94,11 +89,6 @@ public class PhotonView : Photon.MonoBehaviour
     public static PhotonView Get(Component component)
     {
         return component.GetComponent<PhotonView>();
-    }
-
-    public static PhotonView Get(GameObject gameObj)
-    {
-        return gameObj.GetComponent<PhotonView>();
     }
 
     public static PhotonView Find(int viewID)

@@ -80,25 +80,6 @@ namespace UnityEngine
             return co;
         }
 
-        public static void Stop(MonoBehaviour owner, Coroutine co)
-        {
-            if (co != null && co.owner == owner)
-            {
-                Finish(co);
-            }
-        }
-
-        public static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.ToArray())
-            {
-                if (co.owner == owner && co.routine == routine)
-                {
-                    Finish(co);
-                }
-            }
-        }
-
         public static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in running.ToArray())

@@ -32,23 +32,9 @@ namespace UnityEngine
             EngineHost.RegisterGameObject(this);
         }
 
-        public GameObject(string name, params Type[] components)
-            : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform
         {
             get { return transformComponent; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public string tag { get; set; } = "Untagged";
@@ -143,19 +129,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -208,25 +181,6 @@ namespace UnityEngine
                 t = t.parent;
             }
             return default(T);
-        }
-
-        // Calls the method on every MonoBehaviour of this object (any access level).
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            object[] args = value == null ? new object[0] : new object[] { value };
-            bool received = false;
-            foreach (Component c in components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed)
-                {
-                    received |= Messages.Send(mb, methodName, args);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
         }
 
         // Active objects only; "a/b" finds child b of an active object a.

@@ -133,11 +133,6 @@ namespace UnityEngine
             return held.Contains(KeyCode.Mouse0 + button);
         }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return pressedThisFrame.Contains(KeyCode.Mouse0 + button);
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return releasedThisFrame.Contains(KeyCode.Mouse0 + button);

@@ -15,11 +15,6 @@ namespace UnityEngine
         {
             get { return (float)EngineHost.Now; }
         }
-
-        public static int frameCount
-        {
-            get { return EngineHost.FrameCount; }
-        }
     }
 
     public static class Random
@@ -33,12 +28,6 @@ namespace UnityEngine
         {
             currentSeed = seed;
             generator = new System.Random(seed);
-        }
-
-        public static int seed
-        {
-            get { return currentSeed; }
-            set { InitState(value); }
         }
 
         // 0..1, both inclusive.
@@ -66,21 +55,6 @@ namespace UnityEngine
                 while (true)
                 {
                     Vector2 p = new Vector2(value * 2f - 1f, value * 2f - 1f);
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(value * 2f - 1f, value * 2f - 1f, value * 2f - 1f);
                     if (p.sqrMagnitude <= 1f)
                     {
                         return p;
@@ -246,26 +220,9 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            return EngineHost.LoadResource(path);
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return EngineHost.LoadResource(path) as T;
-        }
-
-        // Every object, inactive ones and assets too.
-        public static T[] FindObjectsOfTypeAll<T>()
-        {
-            List<Object> found = EngineHost.FindObjects(typeof(T), true);
-            T[] result = new T[found.Count];
-            for (int i = 0; i < found.Count; i++)
-            {
-                result[i] = (T)(object)found[i];
-            }
-            return result;
         }
     }
 
@@ -300,19 +257,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 

@@ -36,12 +36,6 @@ namespace UnityEngine
 
         int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.mask;
@@ -57,11 +51,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return Array.IndexOf(names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         }
 
         public static int GetMask(params string[] layerNames)
@@ -227,12 +216,6 @@ namespace UnityEngine
             return bounds.Intersects(other.bounds);
         }
 
-        internal static float MaxScale(Transform t)
-        {
-            Vector3 s = t.lossyScale;
-            return Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-        }
-
         // Box of a capsule along direction (0 = X, 1 = Y, 2 = Z).
         internal static Vector3 CapsuleHalfExtents(float radius, float height, int direction)
         {
@@ -251,19 +234,6 @@ namespace UnityEngine
         {
             localCenter = center;
             halfExtents = size * 0.5f;
-        }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        internal override bool GetWorldSphere(out Vector3 worldCenter, out float worldRadius)
-        {
-            worldCenter = transform.TransformPoint(center);
-            worldRadius = radius * MaxScale(transform);
-            return true;
         }
     }
 
@@ -297,23 +267,6 @@ namespace UnityEngine
         public float height = 2f;
         Vector3 lastVelocity;
 
-        public bool isGrounded
-        {
-            get { return true; }
-        }
-
-        public Vector3 velocity
-        {
-            get { return lastVelocity; }
-        }
-
-        public CollisionFlags Move(Vector3 motion)
-        {
-            transform.position += motion;
-            lastVelocity = motion / Time.deltaTime;
-            return CollisionFlags.Below;
-        }
-
         public bool SimpleMove(Vector3 speed)
         {
             speed.y = 0f;
@@ -333,7 +286,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         // Pairs of colliders (lower instance id first) that overlapped at the last check.
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();

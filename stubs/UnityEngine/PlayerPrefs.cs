@@ -82,11 +82,6 @@ namespace UnityEngine
             Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             string value = Get(key, "float");
@@ -106,41 +101,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue)
         {
             return Get(key, "string") ?? defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return key != DeviceIdKey && Entries.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (HasKey(key))
-            {
-                Entries.Remove(key);
-                Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            string[] deviceId;
-            bool hasDeviceId = Entries.TryGetValue(DeviceIdKey, out deviceId);
-            entries.Clear();
-            if (hasDeviceId)
-            {
-                entries[DeviceIdKey] = deviceId;
-            }
-            Write();
-        }
-
-        public static void Save()
-        {
-            // Every change is already written; only write when this file is loaded.
-            if (loadedPath == EngineHost.PlayerPrefsPath)
-            {
-                Write();
-            }
         }
 
         internal static string DeviceId()

@@ -48,11 +48,6 @@ namespace UnityEngine
             task = Run(client => client.PostAsync(url, new FormUrlEncodedContent(form.fields)));
         }
 
-        public string url
-        {
-            get { return requestUrl; }
-        }
-
         public bool isDone
         {
             get { return task.IsCompleted; }
@@ -66,11 +61,6 @@ namespace UnityEngine
         public string text
         {
             get { return isDone ? responseText : ""; }
-        }
-
-        public byte[] bytes
-        {
-            get { return isDone ? responseBytes : new byte[0]; }
         }
 
         public override bool keepWaiting

@@ -3,21 +3,8 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        private float m_Length;
-
         public AudioClip()
         {
-        }
-
-        public AudioClip(string name, float length)
-        {
-            this.name = name;
-            m_Length = length;
-        }
-
-        public float length
-        {
-            get { return m_Length; }
         }
     }
 
@@ -27,15 +14,11 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public float volume { get; set; } = 1f;
-
         public float pitch { get; set; } = 1f;
-
-        public bool mute { get; set; }
 
         public bool playOnAwake { get; set; } = true;
 
-        // true from Play until Stop or Pause (clips do not run out here)
+        // true from Play until Stop (clips do not run out here)
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -48,27 +31,12 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public void Pause()
-        {
-            isPlaying = false;
-        }
-
-        public void UnPause()
-        {
-            isPlaying = true;
-        }
-
         // The stand-in's record, not Unity's API: the clip of the last PlayOneShot (null before any),
         // so that sound effects can be observed.
         public AudioClip LastOneShot { get; private set; }
 
         // a one-shot does not change clip or isPlaying
         public void PlayOneShot(AudioClip clip)
-        {
-            LastOneShot = clip;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             LastOneShot = clip;
         }

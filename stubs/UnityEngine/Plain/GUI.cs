@@ -4,8 +4,6 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Color textColor { get; set; } = Color.black;
-
-        public Texture2D background { get; set; }
     }
 
     public class GUIStyle
@@ -109,11 +107,6 @@ namespace UnityEngine
             set { currentSkin = value; }
         }
 
-        public static bool Button(Rect position, string text)
-        {
-            return false;
-        }
-
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             return false;
@@ -147,10 +140,6 @@ namespace UnityEngine
         }
 
         public static void FlexibleSpace()
-        {
-        }
-
-        public static void Label(string text, params GUILayoutOption[] options)
         {
         }
 

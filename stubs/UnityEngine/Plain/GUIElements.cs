@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public class GUIElement : Behaviour
     {
-        public bool HitTest(Vector3 screenPosition)
-        {
-            return false;
-        }
     }
 
     public sealed class GUITexture : GUIElement

@@ -22,7 +22,5 @@ namespace UnityEngine
         public Sprite()
         {
         }
-
-        public Texture2D texture { get; set; }
     }
 }

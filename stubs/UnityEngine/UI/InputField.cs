@@ -36,18 +36,6 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); }
-        }
-
         public string text
         {
             get { return m_Text; }
@@ -70,16 +58,6 @@ namespace UnityEngine.UI
         public bool isFocused
         {
             get { return m_Focused; }
-        }
-
-        public void ActivateInputField()
-        {
-            m_Focused = true;
-        }
-
-        public void DeactivateInputField()
-        {
-            m_Focused = false;
         }
     }
 }

@@ -23,12 +23,6 @@ namespace UnityEngine.UI
             set { m_Content = value; }
         }
 
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
-        }
-
         public bool vertical
         {
             get { return m_Vertical; }

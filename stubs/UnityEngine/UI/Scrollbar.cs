@@ -17,12 +17,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-        public ScrollEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         public float value
         {
             get { return m_Value; }

@@ -23,22 +23,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
-
         public float maxValue
         {
             get { return m_MaxValue; }
@@ -53,15 +37,6 @@ namespace UnityEngine.UI
         {
             get { return m_Value; }
             set { Set(value); }
-        }
-
-        public float normalizedValue
-        {
-            get
-            {
-                return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value);
-            }
-            set { Set(Mathf.Lerp(m_MinValue, m_MaxValue, value)); }
         }
 
         private void Set(float input)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Text: a label's string and font size.
+// Stand-in for UnityEngine.UI.Text: a label's string.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -6,19 +6,10 @@ namespace UnityEngine.UI
         [SerializeField]
         protected string m_Text = string.Empty;
 
-        [SerializeField]
-        private int m_FontSize = 14;
-
         public virtual string text
         {
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
-        }
-
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set { m_FontSize = value; }
         }
     }
 }
