@@ -16,18 +16,13 @@ namespace Tests
         // waits until the match is initialized.
         private void StartMatch(int controlType = 1, bool se = true)
         {
-            StartServer();
-            Start();
-            PlayerPrefs.SetString("PlayerName", "Ann");
-            // Not a first launch, which would turn an old player's control type to tap mode.
-            PlayerPrefs.SetInt("IsInitialLaunch", 0);
-            PlayerPrefs.SetInt("ControlType", controlType);
-            PlayerPrefs.SetInt("SE", se ? 0 : 1);
-            Host.Load("Initialize");
-            WaitForScene("Title");
-            Host.Load("MainMenu");
-            Do("click offlineButton");
-            Do("click EnterButton");
+            Enter("offlineButton", () =>
+            {
+                // Not a first launch, which would turn an old player's control type to tap mode.
+                PlayerPrefs.SetInt("IsInitialLaunch", 0);
+                PlayerPrefs.SetInt("ControlType", controlType);
+                PlayerPrefs.SetInt("SE", se ? 0 : 1);
+            });
             WaitUntil(() => GameMainScene.HasInstance && GameMainScene.Instance.IsInitialized);
             EngineHost.Frame();
         }
@@ -45,11 +40,6 @@ namespace Tests
         private static string TeamName(TeamId team)
         {
             return CommonText.GetText(team == TeamId.Blue ? TextID.BLUE : TextID.RED);
-        }
-
-        private string TextOf(string name)
-        {
-            return Host.Find(name).GetComponent<Text>().text;
         }
 
         // The player takes the enemy gem from the enemy base, as on contact with it.

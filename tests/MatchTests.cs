@@ -20,17 +20,12 @@ namespace Tests
         // initialized and the NPCs fill both teams.
         private Character StartMatch(int controlType)
         {
-            StartServer();
-            Start();
-            PlayerPrefs.SetString("PlayerName", "Ann");
-            PlayerPrefs.SetInt("IsInitialLaunch", 0);
-            PlayerPrefs.SetInt("ControlType", controlType);
-            PlayerPrefs.SetInt("CharIndex", 2);
-            Host.Load("Initialize");
-            WaitForScene("Title");
-            Host.Load("MainMenu");
-            Do("click offlineButton");
-            Do("click EnterButton");
+            Enter("offlineButton", () =>
+            {
+                PlayerPrefs.SetInt("IsInitialLaunch", 0);
+                PlayerPrefs.SetInt("ControlType", controlType);
+                PlayerPrefs.SetInt("CharIndex", 2);
+            });
             WaitUntil(() => GameMainScene.HasInstance && GameMainScene.Instance.IsInitialized && Characters().Length == 4);
             // Starts the match's objects.
             EngineHost.Frame();

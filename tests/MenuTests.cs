@@ -1,8 +1,6 @@
 // Jobs J1 to J9 (boot, title, menu, character select, settings, ranking, help) and the menu music rule,
 // run through the player's host and scenes against the score server stand-in.
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using Fenroro;
 using Player;
 using UnityEngine;
@@ -24,25 +22,6 @@ namespace Tests
             WaitForScene("Title");
             // Starts the title's objects.
             EngineHost.Frame();
-        }
-
-        // Stores a score as the game's setscore page does.
-        private void PostScore(string id, string name, int score, int checkDigit)
-        {
-            using (var client = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string>
-                {
-                    { "ID", id }, { "PName", name }, { "Score", score.ToString() }, { "CheckDigit", checkDigit.ToString() },
-                    { "Shooter", "0" }, { "Country", "English" },
-                });
-                client.PostAsync("http://127.0.0.1:" + Server.Port + "/setscore.php", form).Result.EnsureSuccessStatusCode();
-            }
-        }
-
-        private string TextOf(string name)
-        {
-            return Host.Find(name).GetComponent<Text>().text;
         }
 
         [Theory]

@@ -14,19 +14,6 @@ namespace Tests
 {
     public class NetworkTests : GameTest
     {
-        // Boots to the title with a stored name, then MainMenu, the given mode button and Enter on SelectCharacter.
-        private void Enter(string modeButton)
-        {
-            StartServer();
-            Start();
-            PlayerPrefs.SetString("PlayerName", "Ann");
-            Host.Load("Initialize");
-            WaitForScene("Title");
-            Host.Load("MainMenu");
-            Do("click " + modeButton);
-            Do("click EnterButton");
-        }
-
         // An online match, once its scene is initialized.
         private void EnterMatch()
         {

@@ -1,10 +1,13 @@
 // Shared test support: a fresh player host per test, with its own PlayerPrefs file, a score server
 // stand-in on a free port, and the game's log captured.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Player;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -94,6 +97,47 @@ namespace Tests
         protected void WaitForScene(string scene, float seconds = 10f)
         {
             WaitUntil(() => EngineHost.ActiveSceneName == scene, seconds);
+        }
+
+        protected string TextOf(string name)
+        {
+            return Host.Find(name).GetComponent<Text>().text;
+        }
+
+        /// <summary>
+        /// Stores a score on the score server as the game's setscore page does.
+        /// </summary>
+        protected void PostScore(string id, string name, int score, int checkDigit)
+        {
+            using (var client = new HttpClient())
+            {
+                var form = new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    { "ID", id }, { "PName", name }, { "Score", score.ToString() }, { "CheckDigit", checkDigit.ToString() },
+                    { "Shooter", "0" }, { "Country", "English" },
+                });
+                client.PostAsync("http://127.0.0.1:" + Server.Port + "/setscore.php", form).Result.EnsureSuccessStatusCode();
+            }
+        }
+
+        /// <summary>
+        /// Boots with the name Ann (and what options stores before the boot) to the title, then goes
+        /// through the main menu's mode button and Enter on character select, towards a match.
+        /// </summary>
+        protected void Enter(string modeButton, Action options = null)
+        {
+            StartServer();
+            Start();
+            PlayerPrefs.SetString("PlayerName", "Ann");
+            if (options != null)
+            {
+                options();
+            }
+            Host.Load("Initialize");
+            WaitForScene("Title");
+            Host.Load("MainMenu");
+            Do("click " + modeButton);
+            Do("click EnterButton");
         }
 
         protected string Tail()

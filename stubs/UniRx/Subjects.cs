@@ -1,5 +1,6 @@
 // Part of the UniRx stand-in: ISubject and the subjects, each handing on to a System.Reactive subject.
 using System;
+using System.Reactive.Subjects;
 
 namespace UniRx
 {
@@ -7,48 +8,14 @@ namespace UniRx
     {
     }
 
-    public sealed class Subject<T> : ISubject<T>, IDisposable
+    // What Subject and ReplaySubject share: every call goes to the System.Reactive subject inside.
+    public abstract class RxSubject<T> : ISubject<T>
     {
-        readonly System.Reactive.Subjects.Subject<T> inner = new System.Reactive.Subjects.Subject<T>();
+        readonly SubjectBase<T> inner;
 
-        public void OnNext(T value)
+        protected RxSubject(SubjectBase<T> inner)
         {
-            inner.OnNext(value);
-        }
-
-        public void OnError(Exception error)
-        {
-            inner.OnError(error);
-        }
-
-        public void OnCompleted()
-        {
-            inner.OnCompleted();
-        }
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            return inner.Subscribe(observer);
-        }
-
-        public void Dispose()
-        {
-            inner.Dispose();
-        }
-    }
-
-    public sealed class ReplaySubject<T> : ISubject<T>, IDisposable
-    {
-        readonly System.Reactive.Subjects.ReplaySubject<T> inner;
-
-        public ReplaySubject()
-        {
-            inner = new System.Reactive.Subjects.ReplaySubject<T>();
-        }
-
-        public ReplaySubject(int bufferSize)
-        {
-            inner = new System.Reactive.Subjects.ReplaySubject<T>(bufferSize);
+            this.inner = inner;
         }
 
         public void OnNext(T value)
@@ -70,11 +37,19 @@ namespace UniRx
         {
             return inner.Subscribe(observer);
         }
+    }
 
-        public void Dispose()
+    public sealed class Subject<T> : RxSubject<T>
+    {
+        public Subject() : base(new System.Reactive.Subjects.Subject<T>())
         {
-            inner.Dispose();
         }
     }
 
+    public sealed class ReplaySubject<T> : RxSubject<T>
+    {
+        public ReplaySubject() : base(new System.Reactive.Subjects.ReplaySubject<T>())
+        {
+        }
+    }
 }
