@@ -410,7 +410,6 @@ namespace Fenroro.GameMain
                 {
                     if (GameManager.HasInstance)
                     {
-                        AdUtility.ShowInterstitial();
                         Back(false);
                     }
                 }
