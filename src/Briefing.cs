@@ -14,10 +14,11 @@ public class Briefing : MonoBehaviour
     void Awake()
     {
         // Without a GameManager, for example when this scene starts directly, control goes to the
-        // Initialize scene and the setup below is skipped.
+        // Initialize scene and the setup below and Start are skipped.
         if (!GameManager.HasInstance)
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene("Initialize");
+            enabled = false;
             return;
         }
 

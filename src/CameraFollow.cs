@@ -27,7 +27,7 @@ public class CameraFollow : MonoBehaviour {
 			return;
 		}
 
-		if(tpanel.isTouched()){
+		if(tpanel && tpanel.isTouched()){
 			// Touch drags add to the wanted yaw and it accumulates without wrapping. LerpAngle
 			// below takes the shortest path.
 			wantedRotationAngle += Time.deltaTime * tpanel.getTouchWidthSpeed() * rotateSpeed;

@@ -39,7 +39,7 @@ public class CharacterContainer : SingletonBehaviour<CharacterContainer>
     
     public GameObject GetModelPrefab(int id)
 	{
-		return characters[id].Prefab;
+		return characters[id].ModelPrefab;
 	}
 
 	[System.Serializable]

@@ -45,7 +45,8 @@ public class ControlCharIcon : MonoBehaviour {
 			}
 		}
 
-		if(gmain.IsInPlaying){
+		// A destroyed character's icon is removed in LateUpdate; until then nothing is read from it.
+		if(gmain.IsInPlaying && parentObject){
 			mchar = parentObject.GetComponent<ManageCharacter>();
 
 			if(mchar.TeamID == 1){

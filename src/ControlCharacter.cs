@@ -297,18 +297,22 @@ public class ControlCharacter : Photon.MonoBehaviour {
 			smoke.minSize = 1.0f;
 			smoke.maxSize = 1.0f;
 			smoke.maxEmission = 10.0f;
+			holdonEffect.maxEmission = 0.0f;
 			break;
 		case (int)MOVE.DASH:
 			smoke.minSize = 2.0f;
 			smoke.maxSize = 2.0f;
 			smoke.maxEmission = 20.0f;
+			holdonEffect.maxEmission = 0.0f;
 			break;
 		case (int)MOVE.ROLLING:
 			smoke.minSize = 3.0f;
 			smoke.maxSize = 3.0f;
 			smoke.maxEmission = 30.0f;
+			holdonEffect.maxEmission = 0.0f;
 			break;
 		case (int)MOVE.HOLDON:
+			smoke.maxEmission = 0.0f;
 			holdonEffect.maxEmission = 20.0f;
 			break;
 		default:

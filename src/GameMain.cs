@@ -68,8 +68,9 @@ public class GameMain : Photon.MonoBehaviour {
     {
         if (!GameManager.HasInstance) {
             // Without the persistent GameManager this scene cannot run, so it goes back to
-            // initialization.
+            // initialization; Start and Update are skipped until then.
             UnityEngine.SceneManagement.SceneManager.LoadScene("Initialize");
+            enabled = false;
         }
         else {
             gameManager = GameManager.Instance;
@@ -112,11 +113,12 @@ public class GameMain : Photon.MonoBehaviour {
 								
 				PhotonView pview = characterManager.photonView;
 
-				// A player rejoining the teams while still holding a flag sends that flag home.
-				if( pview.viewID == BlueFlag.OwnerID ){
+				// A player rejoining the teams while still holding a flag sends that flag home. A flag
+				// not yet created on this client cannot be held.
+				if( BlueFlag && pview.viewID == BlueFlag.OwnerID ){
 					BlueFlag.ResetFlag();
 				}
-				else if( pview.viewID == RedFlag.OwnerID ){
+				else if( RedFlag && pview.viewID == RedFlag.OwnerID ){
 					RedFlag.ResetFlag();
 				}
 

@@ -36,8 +36,10 @@ public class NaviController : Photon.MonoBehaviour {
 
 		if(_isNaviMode)
 		{
-			// Reset each frame, so OnGUI shows only the lines chosen in this pass.
+			// Reset each frame, so OnGUI shows only the lines chosen in this pass; a pair that no
+			// branch below matches shows no stale text.
 			numLines = 0;
+			System.Array.Clear(NaviMessages, 0, NaviMessages.Length);
 			// Holder codes: 0 none or unresolved, 1 this player, 2 teammate, 3 opponent, 4
 			// teammate CPU, 5 opponent CPU. The outer switch is on the holder of this player's own
 			// team flag; the inner tests use the holder of the opponent team flag.

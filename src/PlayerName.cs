@@ -16,6 +16,8 @@ public class PlayerName : MonoBehaviour
         if (!GameManager.HasInstance)
         {
             SceneManager.LoadScene("Initialize");
+            // Start would read the missing manager before the scene changes.
+            enabled = false;
         }
         else {
             gmanager = GameManager.Instance;

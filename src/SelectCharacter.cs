@@ -27,6 +27,9 @@ public class SelectCharacter : MonoBehaviour
 	{
 		if (!GameManager.HasInstance) {
 			SceneManager.LoadScene ("Initialize");
+			// Start and Update would read the missing manager before the scene changes.
+			enabled = false;
+			return;
 		} else {
 			this.gmanager = GameManager.Instance;
             this.nhandler = this.gmanager.GetComponent<NetworkHandler>();

@@ -48,6 +48,7 @@ public class Setting : MonoBehaviour {
         if (!GameManager.HasInstance)
         {
             SceneManager.LoadScene("Initialize");
+            return;
         }
         else {
             gmanager = GameManager.Instance;

@@ -28,6 +28,7 @@ public class Title : MonoBehaviour {
         if (!GameManager.HasInstance)
         {
             SceneManager.LoadScene("Initialize");
+            return;
         }
         else {
             gmanager = GameManager.Instance;

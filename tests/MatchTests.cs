@@ -129,6 +129,10 @@ namespace Tests
             var moved = player.transform.position - start;
             Assert.True(Vector3.Dot(moved.normalized, forward) > 0.95f, "moved " + moved + ", camera forward " + forward);
             var health = player.Status.Health;
+            // 170 px up of the stick area's 180 px half-height (its half-width is 192) is past the dash threshold.
+            Do("move 256 422");
+            Host.Wait(0.5f);
+            Assert.Equal(CharacterModelStateId.Dash, player.Model.State);
             Do("move 256 445");
             Host.Wait(0.5f);
             Assert.Equal(CharacterModelStateId.Dash, player.Model.State);
@@ -347,11 +351,17 @@ namespace Tests
             var carrier = Npc(TeamId.Blue);
             var redGem = GemManager.Instance.GetGem(TeamId.Red);
             redGem.ChangeOwner(carrier);
+            GemTransferContext sent = null;
+            GemManager.Instance.GemTransfered.AddListener(x => sent = x);
             PhotonNetwork.Destroy(carrier.gameObject);
             Host.Wait(0.1f);
             Assert.Same(GemManager.Instance.RedTeamBase, redGem.Owner);
             Assert.Equal(GemManager.Instance.RedTeamBase.GemPosition1, redGem.transform.position);
+            // The event names the carrier that lost the gem and the base that took it back.
+            Assert.Same(carrier, sent.A);
+            Assert.Same(GemManager.Instance.RedTeamBase, sent.B);
             Assert.True(Log.Contains("##EVENT## GemTransfered"), Log);
+            Assert.DoesNotContain("Exception", Log);
         }
 
         [Fact]

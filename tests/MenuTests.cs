@@ -95,8 +95,11 @@ namespace Tests
             StartServer();
             Start();
             PlayerPrefs.SetString("PlayerName", "Ann");
-            Host.Load("Initialize");
+            // Opened directly, the title first sends the boot through Initialize.
+            Host.Load("Title");
+            WaitForScene("Initialize");
             WaitForScene("Title");
+            Assert.DoesNotContain("Exception", Log);
             Assert.Null(Host.Find("settingBG"));
             Assert.False(AdUtility.BannerVisible);
             WaitUntil(() => Host.Find("messageBG") == null, 2f);

@@ -105,9 +105,9 @@ namespace BriteVia
             {
                 SetAlpha(false);
                 Vector3 pos = GetTouchPosition();
-                // The vertical offset goes first and the horizontal one is mirrored; GetAxis
-                // clamps both to -1..1.
-                GetAxis(pos.y - centerPosition.y, (centerPosition.x - pos.x), out x, out z);
+                // The mirrored horizontal offset gives z and the vertical one x, each scaled by the
+                // area's half-size on its own axis; GetAxis clamps both to -1..1.
+                GetAxis((centerPosition.x - pos.x), pos.y - centerPosition.y, out z, out x);
 
             }
             else

@@ -100,6 +100,8 @@ namespace Fenroro.GameMain
 
             var playerCount = characterCount - npcCount;
             var maxNpcCount = GameMainSetting.Instance.Common.MaxNpcCount;
+            // Capped as AdjustNpcCount caps it, by the number of NpcSettings.
+            maxNpcCount = Mathf.Clamp(maxNpcCount, 0, NpcSettings.Count());
             // The target keeps players plus NPCs at MaxNpcCount + 1, never below zero NPCs or
             // above MaxNpcCount.
             var requiredNpcCount = Mathf.Clamp(maxNpcCount + 1 - playerCount, 0, maxNpcCount);

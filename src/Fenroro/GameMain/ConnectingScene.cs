@@ -79,7 +79,8 @@ public class ConnectingScene : MonoBehaviour
                 GameManager.Instance.SetBgm(false);
                 return Observable.ReturnUnit();
             })
-            .Subscribe(_ => { PhotonNetwork.isMessageQueueRunning = true; }, ex =>
+            // A client's paused queue stays paused until the stage's GameMainScene.Start resumes it.
+            .Subscribe(_ => { if (PhotonNetwork.isMasterClient) { PhotonNetwork.isMessageQueueRunning = true; } }, ex =>
             {
                 Debug.LogError(ex);
                 SceneManager.LoadScene("SelectCharacter");

@@ -89,7 +89,7 @@ namespace Fenroro.GameMain
         protected override void OnInitialize()
         {
             // Without a GameManager the scene was opened directly, so it reroutes to a bootstrap
-            // scene and skips all setup below.
+            // scene and skips all setup below, Start and Update too.
             if (!GameManager.HasInstance)
             {
                 if (isDebug)
@@ -100,6 +100,7 @@ namespace Fenroro.GameMain
                 {
                     SceneManager.LoadScene("Initialize");
                 }
+                enabled = false;
                 return;
             }
 
@@ -303,13 +304,16 @@ namespace Fenroro.GameMain
             Debug.Log("##EVENT## GemTransfered " + args.Type);
 
             var idToOwner = GetGemOwners();
-            var ownerA = idToOwner[args.OwnerIdA];
-            var ownerB = idToOwner[args.OwnerIdB];
+            // A carrier that has left is no longer listed; ReturnGem has already sent its gems
+            // home, so nothing moves here then.
+            IGemOwner ownerA, ownerB;
+            idToOwner.TryGetValue(args.OwnerIdA, out ownerA);
+            idToOwner.TryGetValue(args.OwnerIdB, out ownerB);
 
             // Holds the owner that gave the gem away, which is the side passed to the base check
             // below.
             IGemOwner get = null;
-            switch (args.Type)
+            switch (ownerA != null && ownerB != null ? args.Type : GemTransferType.None)
             {
                 case GemTransferType.AToB:
                     // Assumes the giving owner holds at least one gem; the result of

@@ -164,10 +164,10 @@ namespace Fenroro.GameMain
             /// Exponent of the level divisor. With P = 1 and F = 1, level 2 divides every base
             /// range by 3.
             /// </summary>
-            [GameMainSettingComment("Pow(Level + F, P)のP"), EditorDisplayGroup(-1)]
+            [SerializeField, GameMainSettingComment("Pow(Level + F, P)のP"), EditorDisplayGroup(-1)]
             float p = 1.0f;
 
-            [GameMainSettingComment("Pow(Level + F, P)のF"), EditorDisplayGroup(-1)]
+            [SerializeField, GameMainSettingComment("Pow(Level + F, P)のF"), EditorDisplayGroup(-1)]
             float f = 1.0f;
 
             /// <summary>

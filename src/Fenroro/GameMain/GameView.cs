@@ -36,8 +36,8 @@ namespace Fenroro.GameMain
 
         public bool ChatVisible
         {
-            get { return this.naviToggle.Value; }
-            set { this.naviToggle.Value = value; }
+            get { return this.chatInput.gameObject.activeSelf; }
+            set { SetChatInputVisible(value); }
         }
 
         /// <summary>
@@ -310,8 +310,8 @@ namespace Fenroro.GameMain
         }
 
         /// <summary>
-        /// Shows or hides the input field and chat log together. Hiding drops any unsent text in
-        /// the field.
+        /// Shows or hides the input field and chat log together. Hiding sends any unsent text in
+        /// the field when sendOnClose is true, and drops it otherwise.
         /// </summary>
         public void SetChatInputVisible(bool value, bool sendOnClose = true)
         {
@@ -325,6 +325,10 @@ namespace Fenroro.GameMain
                 this.chatInput.gameObject.SetActive(false);
                 var text = this.chatInput.text;
                 this.chatInput.text = string.Empty;
+                if (sendOnClose && !string.IsNullOrEmpty(text))
+                {
+                    this.ChatSend.Invoke(text);
+                }
                 this.chatView.SetVisible(false);
             }
         }

@@ -134,12 +134,12 @@ namespace Fenroro.GameMain
 
             Debug.Log("###GemManager -- ReturnGem");
 
-            // After ChangeOwner, gem.Owner is the base itself, so the event below names the base
-            // as both A and B.
+            // The carrier is taken before ChangeOwner, so the event names it as A and the base as B.
+            var carrier = gem.Owner;
             gem.ChangeOwner(teamBase);
 
             GemTransfered.Invoke(new GemTransferContext(
-                gem.Owner,
+                carrier,
                 teamBase,
                 GemTransferType.AToB
             ));
