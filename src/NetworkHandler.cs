@@ -115,6 +115,7 @@ public class NetworkHandler : MonoBehaviour {
 	
 	public void OnDisconnectedFromPhoton()
 	{
+		connectionStatus = 0;
 		Debug.Log("@@@@@@@@@@@@@@@ OnDisconnectedFromPhoton");
 	}
 	

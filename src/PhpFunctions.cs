@@ -103,6 +103,10 @@ public static class PhpFunctions
 		WWW www = new WWW(PhpPath.ShowRanking, wwwform);
 		
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error)) {
+			observer.OnError(new Exception(www.error));
+			yield break;
+		}
 		Debug.Log("www.text=(" + www.text + ")");
 
 		String[] textArrayData = www.text.Split('#');
@@ -139,6 +143,10 @@ public static class PhpFunctions
 		
 		WWW www = new WWW(PhpPath.IsMyRank, wwwform);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error)) {
+			observer.OnError(new Exception(www.error));
+			yield break;
+		}
 		Debug.Log("www.Mytext=(" + www.text + ")");
 		
 		String[] textArrayData = www.text.Split('#');

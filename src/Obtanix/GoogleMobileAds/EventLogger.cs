@@ -34,7 +34,7 @@ namespace Obtanix.GoogleMobileAds
         }
 
         /// <summary>
-        /// With args "a" and 3 this logs "msg --&gt; a, 3"; a null element throws on ToString.
+        /// With args "a" and 3 this logs "msg --&gt; a, 3"; a null element is logged as "null".
         /// </summary>
         public void Log(string message, params object[] args)
         {
@@ -53,7 +53,7 @@ namespace Obtanix.GoogleMobileAds
                     stb.Append(" --> ");
                 }
 
-                stb.Append(args[i].ToString());
+                stb.Append(args[i] ?? "null");
 
                 if (i < args.Length - 1)
                 {

@@ -47,7 +47,7 @@ namespace Obtanix.GoogleMobileAds
         private void OnLoaded(object sender, EventArgs e)
         {
             _logger.Log("OnLoaded");
-            _developLogger.Log("_loadSubject is", (object)_loadSubject ?? "null");
+            _developLogger.Log("_loadSubject is", _loadSubject);
 
             // Field is cleared before notifying, so a handler that calls RequestAsync again starts
             // a fresh load instead of joining the finished subject.
@@ -78,7 +78,7 @@ namespace Obtanix.GoogleMobileAds
         {
             _logger.Log("OnRewarded", e.Type, e.Amount);
 
-            _developLogger.Log("_rewardSubject is", (object)_rewardSubject ?? "null");
+            _developLogger.Log("_rewardSubject is", _rewardSubject);
 
             var temp = _rewardSubject;
             _rewardSubject = null;
@@ -94,6 +94,15 @@ namespace Obtanix.GoogleMobileAds
             _logger.Log("OnClosed");
 
             _isOpening = false;
+
+            // A video closed before its reward ends the pending ShowAsync without a reward.
+            var temp = _rewardSubject;
+            _rewardSubject = null;
+            if (temp != null)
+            {
+                temp.OnCompleted();
+            }
+
             // Preloads the next video as soon as one closes, since a shown video cannot be shown
             // again.
             RequestAsync().Subscribe();
@@ -103,10 +112,8 @@ namespace Obtanix.GoogleMobileAds
         {
             _logger.Log("OnLeftApplication");
 
-            // Leaving the app drops pending subjects without notifying them, so any observers
-            // waiting on them get no result.
-            _loadSubject = null;
-            _rewardSubject = null;
+            // The video stays open while the user is away: a pending load or reward still arrives,
+            // and OnClosed ends a pending reward.
             _isOpening = false;
         }
 

@@ -19,8 +19,8 @@ public class PUNTriggerLogger
 		trigger.JoinedRoom.Subscribe(_ => Debug.Log("### PUN Event : JoinedRoom"));
 		trigger.LeftRoom.Subscribe(_ => Debug.Log("### PUN Event : LeftRoom"));
 		trigger.FailedToConnectToPhoton.Subscribe(cause => Debug.Log("### PUN Event : FailedToConnectToPhoton : cause -> " + cause));
-		trigger.PhotonCreateRoomFailed.Subscribe(codeAndMsg => Debug.Log("### PUN Event : PhotonCreateRoomFailed : codeAndMsg -> " + codeAndMsg));
-		trigger.PhotonJoinRoomFailed.Subscribe(codeAndMsg => Debug.Log("### PUN Event : PhotonJoinRoomFailed : codeAndMsg -> " + codeAndMsg));
+		trigger.PhotonCreateRoomFailed.Subscribe(codeAndMsg => Debug.Log("### PUN Event : PhotonCreateRoomFailed : codeAndMsg -> " + string.Join(", ", codeAndMsg)));
+		trigger.PhotonJoinRoomFailed.Subscribe(codeAndMsg => Debug.Log("### PUN Event : PhotonJoinRoomFailed : codeAndMsg -> " + string.Join(", ", codeAndMsg)));
 		trigger.PhotonRandomJoinFailed.Subscribe(_ => Debug.Log("### PUN Event : PhotonRandomJoinFailed "));
 		trigger.DisconnectedFromPhoton.Subscribe(_ => Debug.Log("### PUN Event : DisconnectedFromPhoton"));
 		trigger.PhotonPlayerConnected.Subscribe(player => Debug.Log("### PUN Event : PhotonPlayerConnected : player -> " + player));

@@ -1,4 +1,5 @@
 // Stand-in for the Google Mobile Ads plugin's RewardBasedVideoAd: a load succeeds and a video is watched to its reward and closed, each on the next frame.
+// A test may make its user tap the ad and leave the app before coming back, or close the video before its reward.
 using System;
 using UnityEngine;
 
@@ -10,10 +11,18 @@ namespace GoogleMobileAds.Api
 
         private bool loaded;
 
+        public static bool UserLeavesApp;
+
+        public static bool UserClosesEarly;
+
         static RewardBasedVideoAd()
         {
-            // A new game drops the handlers that the previous game's AdMob attached.
-            EngineHost.Resetting += () => instance = null;
+            // A new game drops the handlers that the previous game's AdMob attached, and the user watches to the end.
+            EngineHost.Resetting += () =>
+            {
+                instance = null;
+                UserLeavesApp = UserClosesEarly = false;
+            };
         }
 
         private RewardBasedVideoAd()
@@ -64,11 +73,18 @@ namespace GoogleMobileAds.Api
             {
                 Raise(OnAdOpening);
                 Raise(OnAdStarted);
-                var reward = new Reward { Type = "reward", Amount = 1 };
-                Debug.Log("[Ads] rewarded video rewarded " + reward.Type + " " + reward.Amount);
-                if (OnAdRewarded != null)
+                if (UserLeavesApp)
                 {
-                    OnAdRewarded(this, reward);
+                    Raise(OnAdLeavingApplication);
+                }
+                if (!UserClosesEarly)
+                {
+                    var reward = new Reward { Type = "reward", Amount = 1 };
+                    Debug.Log("[Ads] rewarded video rewarded " + reward.Type + " " + reward.Amount);
+                    if (OnAdRewarded != null)
+                    {
+                        OnAdRewarded(this, reward);
+                    }
                 }
                 Debug.Log("[Ads] rewarded video closed");
                 Raise(OnAdClosed);

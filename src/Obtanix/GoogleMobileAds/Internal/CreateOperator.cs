@@ -6,7 +6,6 @@ namespace Obtanix.GoogleMobileAds.Internal
     public class CreateOperator<T> : IObservable<T>
     {
         private readonly Action<IObserver<T>> _action;
-        private readonly List<IObserver<T>> _listeners = new List<IObserver<T>>();
 
         public CreateOperator(Action<IObserver<T>> action)
         {
@@ -40,6 +39,7 @@ namespace Obtanix.GoogleMobileAds.Internal
         {
             private readonly CreateOperator<T> _parent;
             private readonly IObserver<T> _outObserver;
+            private readonly List<IObserver<T>> _listeners = new List<IObserver<T>>();
             private bool _isDisposed;
 
 
@@ -47,9 +47,9 @@ namespace Obtanix.GoogleMobileAds.Internal
             {
                 _parent = parent;
                 _outObserver = outObserver;
-                // The shared listener list means every Subscription of this operator broadcasts to
-                // all current observers, not just its own.
-                _parent._listeners.Add(_outObserver);
+                // Each Subscription keeps its own listener list, so it notifies only its own
+                // observer.
+                _listeners.Add(_outObserver);
 
                 try
                 {
@@ -57,9 +57,9 @@ namespace Obtanix.GoogleMobileAds.Internal
                 }
                 catch (Exception ex)
                 {
-                    // An exception thrown by the factory reaches every listener through OnError
+                    // An exception thrown by the factory reaches the listener through OnError
                     // instead of escaping Subscribe.
-                    foreach (var item in _parent._listeners)
+                    foreach (var item in _listeners)
                     {
                         item.OnError(ex);
                     }
@@ -70,7 +70,7 @@ namespace Obtanix.GoogleMobileAds.Internal
             {
                 ThrowIfDisposed();
 
-                foreach (var item in _parent._listeners)
+                foreach (var item in _listeners)
                 {
                     try
                     {
@@ -87,7 +87,7 @@ namespace Obtanix.GoogleMobileAds.Internal
             {
                 ThrowIfDisposed();
 
-                foreach (var item in _parent._listeners)
+                foreach (var item in _listeners)
                 {
                     try
                     {
@@ -105,7 +105,7 @@ namespace Obtanix.GoogleMobileAds.Internal
             public void OnError(Exception ex)
             {
                 ThrowIfDisposed();
-                foreach (var item in _parent._listeners)
+                foreach (var item in _listeners)
                 {
                     item.OnError(ex);
                 }
@@ -117,7 +117,7 @@ namespace Obtanix.GoogleMobileAds.Internal
             {
                 // Removes only this subscription's observer; notifications sent after that throw
                 // ObjectDisposedException.
-                _parent._listeners.Remove(_outObserver);
+                _listeners.Remove(_outObserver);
                 _isDisposed = true;
             }
 

@@ -60,8 +60,7 @@ namespace Obtanix.GoogleMobileAds.Internal
         {
             return Create<T>(observer =>
             {
-                // Completion from the source is swallowed here, so downstream observers never get
-                // OnCompleted from this operator.
+                // Runs the side effect before forwarding the error; completion passes through.
                 source.Subscribe(new Observer<T>(observer.OnNext, ex =>
                 {
                     try
@@ -77,7 +76,7 @@ namespace Obtanix.GoogleMobileAds.Internal
                     }
 
                     observer.OnError(ex);
-                }, () => { }));
+                }, observer.OnCompleted));
             });
         }
 
@@ -86,13 +85,15 @@ namespace Obtanix.GoogleMobileAds.Internal
         {
             return Create<TR>(listener =>
             {
+                // The source and each inner stream count while running; the result completes
+                // when the last of them completes.
+                var running = 1;
                 source.Subscribe(new Observer<T>(value =>
                 {
                     try
                     {
                         var observable = selector(value);
-                        // Inner completion is dropped and the outer never completes either, so
-                        // consumers only see values and errors.
+                        running++;
                         observable.Subscribe(innerValue =>
                         {
                             listener.OnNext(innerValue);
@@ -101,7 +102,13 @@ namespace Obtanix.GoogleMobileAds.Internal
                         {
                             listener.OnError(ex);
                         },
-                        () => { });
+                        () =>
+                        {
+                            if (--running == 0)
+                            {
+                                listener.OnCompleted();
+                            }
+                        });
                     }
                     catch
                     {
@@ -114,6 +121,10 @@ namespace Obtanix.GoogleMobileAds.Internal
                 },
                 () =>
                 {
+                    if (--running == 0)
+                    {
+                        listener.OnCompleted();
+                    }
                 }));
             });
         }
