@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Obtanix;
-using Obtanix.Localization;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,7 +21,7 @@ public class Initialize : MonoBehaviour
 
     private bool isLoadedScore;
 
-    private bool isLoaderVersion;
+    private bool isLoadedVersion;
 
     private string _playerName;
 
@@ -116,7 +115,7 @@ public class Initialize : MonoBehaviour
             IObservable<Unit> second = Observable.FromCoroutine<Version>(PhpFunctions.wwwCheckVersion).Do(delegate (Version value)
             {
                 _releasedVersion = value;
-                isLoaderVersion = true;
+                isLoadedVersion = true;
             }).AsUnitObservable();
             // Emits only once both requests finish; if either fails, the whole attempt fails and a
             // retry runs both again.
@@ -145,7 +144,7 @@ public class Initialize : MonoBehaviour
     private void Update()
     {
         // Polls each frame until both requests have stored their results.
-        if (!isLoaderVersion || !isLoadedScore)
+        if (!isLoadedVersion || !isLoadedScore)
         {
             return;
         }
@@ -195,17 +194,17 @@ public class Initialize : MonoBehaviour
 
     private void OpenApplicationStore()
     {
-        string text = string.Empty;
+        string url = string.Empty;
         if (Application.platform == RuntimePlatform.Android)
         {
-            text = "market://details?id=" + Application.bundleIdentifier;
+            url = "market://details?id=" + Application.bundleIdentifier;
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            text = "itms-apps://itunes.apple.com/app/id" + appleId;
+            url = "itms-apps://itunes.apple.com/app/id" + appleId;
         }
-        Debug.Log("open url -> " + text);
-        Application.OpenURL(text);
+        Debug.Log("open url -> " + url);
+        Application.OpenURL(url);
     }
 
     private IEnumerator Loading()
