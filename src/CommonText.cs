@@ -4,17 +4,17 @@ using UnityEngine.UI;
 
 public static class CommonText
 {
-	private static int _langaugeId = 1;
+	private static int _languageId = 1;
 
 	public static int LanguageID
 	{
 		get
 		{
-			return _langaugeId;
+			return _languageId;
 		}
 		set
 		{
-			_langaugeId = value;
+			_languageId = value;
 		}
 	}
 
@@ -114,15 +114,15 @@ public static class CommonText
 	public static string GetText(TextID id)
 	{
 		string text;
-		int num = (int)id;
+		int index = (int)id;
 		
-		switch (_langaugeId)
+		switch (_languageId)
 		{
 		case 1:
-			text = Text_Japanese[num];
+			text = Text_Japanese[index];
 			break;
 		default:
-			text = Text_English[num];
+			text = Text_English[index];
 			break;
 		}
 		return text;
@@ -159,7 +159,7 @@ public static class CommonText
 	{
 		string text;
 
-		switch (_langaugeId)
+		switch (_languageId)
 		{
 		case 1:
 			text = NaviText_Japanese[Index];

@@ -47,16 +47,16 @@ public class HelpView : MonoBehaviour
         {
             page[index].SetActive(false);
 
-            var postiion = -Size * index;
+            var position = -Size * index;
 
             // On release, any drag left past the rest position advances one page and any drag
             // right goes back, clamped to 0..PageMax-1.
-            if (postiion > view.localPosition.x)
+            if (position > view.localPosition.x)
             {
                 index++;
                 if (index >= PageMax) index = PageMax -1;
             }
-            else if (postiion < view.localPosition.x)
+            else if (position < view.localPosition.x)
             {
                 index--;
                 if (index < 0) index = 0;

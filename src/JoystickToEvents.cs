@@ -2,12 +2,6 @@ using UnityEngine;
 
 public class JoystickToEvents : MonoBehaviour
 {
-    public JoystickToEvents()
-        : base()
-    {
-
-    }
-
     /// <summary>
     /// speed is the stick magnitude clamped to 0 to 1, so (1,1) with length 1.41 gives 1. direction
     /// is the signed angle divided by 180: input 90 degrees to the right of root gives 0.5.
@@ -26,7 +20,7 @@ public class JoystickToEvents : MonoBehaviour
         cameraForward.y = 0;
 
         var angle = Quaternion.FromToRotation(Vector3.forward, cameraForward);
-        var hik = angle * inputVec;
+        var moveDirection = angle * inputVec;
 
         var inputMag = new Vector2(h, v);
 
@@ -35,8 +29,8 @@ public class JoystickToEvents : MonoBehaviour
         // Below this dead zone the direction resets to 0.
         if (speed > 0.01f)
         {
-            var cross = Vector3.Cross(forward, hik);
-            direction = Vector3.Angle(forward, hik) / 180.0f * (cross.y < 0 ? -1 : 1);
+            var cross = Vector3.Cross(forward, moveDirection);
+            direction = Vector3.Angle(forward, moveDirection) / 180.0f * (cross.y < 0 ? -1 : 1);
         }
         else
         {

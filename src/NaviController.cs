@@ -43,24 +43,24 @@ public class NaviController : Photon.MonoBehaviour {
 			// Holder codes: 0 none or unresolved, 1 this player, 2 teammate, 3 opponent, 4
 			// teammate CPU, 5 opponent CPU. The outer switch is on the holder of this player's own
 			// team flag; the inner tests use the holder of the opponent team flag.
-			int allyFlag = getEnemyFlagOwnerID();
+			int enemyFlagOwner = getEnemyFlagOwnerID();
 			switch(getAllyFlagOwnerID())
 			{
 				case 1:
 					numLines = 2;
-					if(allyFlag == 1){
+					if(enemyFlagOwner == 1){
 						NaviMessages[0] = NaviMessage(0);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 2){
+					}else if(enemyFlagOwner == 2){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 3){
+					}else if(enemyFlagOwner == 3){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 4){
+					}else if(enemyFlagOwner == 4){
 						NaviMessages[0] = NaviMessage(0);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 5){
+					}else if(enemyFlagOwner == 5){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
 					}
@@ -68,21 +68,21 @@ public class NaviController : Photon.MonoBehaviour {
 					
 				case 2:
 					numLines = 2;
-					if(allyFlag == 1){
+					if(enemyFlagOwner == 1){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 2){
+					}else if(enemyFlagOwner == 2){
 						// This pair needs only one line, so numLines drops to 1 and the second
 						// entry is not shown.
 						numLines = 1;
 						NaviMessages[0] = NaviMessage(2);
-					}else if(allyFlag == 3){
+					}else if(enemyFlagOwner == 3){
 						NaviMessages[0] = NaviMessage(3);
 						NaviMessages[1] = NaviMessage(2);
-					}else if(allyFlag == 4){
+					}else if(enemyFlagOwner == 4){
 						NaviMessages[0] = NaviMessage(2);
 						NaviMessages[1] = NaviMessage(6);
-					}else if(allyFlag == 5){
+					}else if(enemyFlagOwner == 5){
 						NaviMessages[0] = NaviMessage(4);
 						NaviMessages[1] = NaviMessage(2);
 					}
@@ -91,20 +91,20 @@ public class NaviController : Photon.MonoBehaviour {
 				case 3:
 					numLines = 2;
 					
-					if(allyFlag == 1){
+					if(enemyFlagOwner == 1){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 2){
+					}else if(enemyFlagOwner == 2){
 						numLines = 1;
 						NaviMessages[0] = NaviMessage(3);
 					}
-					else if(allyFlag == 3){
+					else if(enemyFlagOwner == 3){
 						numLines = 1;
 						NaviMessages[0] = NaviMessage(3);
-					}else if(allyFlag == 4){
+					}else if(enemyFlagOwner == 4){
 						NaviMessages[0] = NaviMessage(3);
 						NaviMessages[1] = NaviMessage(6);
-					}else if(allyFlag == 5){
+					}else if(enemyFlagOwner == 5){
 						numLines = 1;
 						NaviMessages[0] = NaviMessage(3);
 					}
@@ -112,17 +112,17 @@ public class NaviController : Photon.MonoBehaviour {
 					
 				case 4:
 					numLines = 2;
-					if(allyFlag == 1){
+					if(enemyFlagOwner == 1){
 						NaviMessages[0] = NaviMessage(0);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 2){
+					}else if(enemyFlagOwner == 2){
 						NaviMessages[0] = NaviMessage(2);
 						NaviMessages[1] = NaviMessage(6);
 					}
-					else if(allyFlag == 3){
+					else if(enemyFlagOwner == 3){
 						NaviMessages[0] = NaviMessage(3);
 						NaviMessages[1] = NaviMessage(6);
-					}else if(allyFlag == 5){
+					}else if(enemyFlagOwner == 5){
 						NaviMessages[0] = NaviMessage(4);
 						NaviMessages[1] = NaviMessage(6);
 					}
@@ -130,16 +130,16 @@ public class NaviController : Photon.MonoBehaviour {
 					
 				case 5:
 					numLines = 2;
-					if(allyFlag == 1){
+					if(enemyFlagOwner == 1){
 						NaviMessages[0] = NaviMessage(1);
 						NaviMessages[1] = NaviMessage(5);
-					}else if(allyFlag == 2){
+					}else if(enemyFlagOwner == 2){
 						numLines = 1;
 						NaviMessages[0] = NaviMessage(4);
-					}else if(allyFlag == 3){
+					}else if(enemyFlagOwner == 3){
 						NaviMessages[0] = NaviMessage(7);
 						NaviMessages[1] = NaviMessage(4);
-					}else if(allyFlag == 4){
+					}else if(enemyFlagOwner == 4){
 						NaviMessages[0] = NaviMessage(4);
 						NaviMessages[1] = NaviMessage(6);
 					}

@@ -58,7 +58,7 @@ public class NowLoading : MonoBehaviour
     {
         bar1.transform.localPosition = Vector3.zero;
         // Starts one width behind bar1, so the two bars together cover the view.
-        bar2.transform.localPosition = new Vector3(-276, 0);
+        bar2.transform.localPosition = new Vector3(-size, 0);
         mask.transform.localScale = new Vector3(1, 1, 1);
 
         dot[0].SetActive(false);
@@ -83,7 +83,7 @@ public class NowLoading : MonoBehaviour
 
     IEnumerator Loading()
     {
-        float test = 0f;
+        float progress = 0f;
 
         int index = 0;
         // Starts above the 0.1 threshold, so the first dot appears on the first frame.
@@ -113,12 +113,12 @@ public class NowLoading : MonoBehaviour
 
 
             // ステータス表示バーの移動(アニメーション)。
-            test += Time.deltaTime / 5f;
-            if (test > 0.95f)
+            progress += Time.deltaTime / 5f;
+            if (progress > 0.95f)
             {
-                test = 0.95f;
+                progress = 0.95f;
             }
-            mask.transform.localScale = new Vector3(1 - test, 1, 1);
+            mask.transform.localScale = new Vector3(1 - progress, 1, 1);
 
 
             timer += Time.deltaTime;
@@ -147,7 +147,7 @@ public class NowLoading : MonoBehaviour
         }
 
 
-        while (test < 1f)
+        while (progress < 1f)
         {
             // 定常移動：バーは止まらずに移動し続ける演出用。
             float speed = 500.0f * Time.deltaTime;
@@ -163,12 +163,12 @@ public class NowLoading : MonoBehaviour
             }
 
             // ステータス表示バーの移動(アニメーション)。
-            test += Time.deltaTime * 5f;
-            if (test > 1f)
+            progress += Time.deltaTime * 5f;
+            if (progress > 1f)
             {
-                test = 1f;
+                progress = 1f;
             }
-            mask.transform.localScale = new Vector3(1 - test, 1, 1);
+            mask.transform.localScale = new Vector3(1 - progress, 1, 1);
 
             yield return new WaitForEndOfFrame();
         }

@@ -68,7 +68,7 @@ public class TouchPanel : MonoBehaviour
 		UnityEngine.Debug.Log("Input.touchCount=" + count);
 		print ("Input.touchCount(p)=" + count);
 
-		bool notZone = false;
+		bool inZone = false;
 		position = Vector3.zero;
 		// With several touches in the zone, the last one in index order wins.
 		for (int i = 0; i < count; i++)
@@ -78,12 +78,12 @@ public class TouchPanel : MonoBehaviour
 
 			if (isZoneTouch(pos, ViewArea, false))
 			{
-				notZone = true;
+				inZone = true;
 				position = pos;
 			}
 		}
 
-		return notZone;
+		return inZone;
 	}
 
 	bool isZoneTouch (Vector2 pos, Rect rect, bool isKeepRatio)
@@ -179,7 +179,7 @@ public class TouchPanel : MonoBehaviour
 	///////////////////////////////////////////////////////////
 	int GetRayPosition (Vector3 from, Vector3 direction, out Vector3 pos)
 	{
-		int mask = 0;
+		int result = 0;
 		pos = Vector3.zero;
 		// Starts half a unit forward so a ray cast again from a hit point does not hit the same
 		// surface.
@@ -198,19 +198,19 @@ public class TouchPanel : MonoBehaviour
 				Vector3 v = hit.point - Camera.main.transform.position;
 				if (Vector3.Dot(v, hit.normal) >= 0)
 				{
-					mask = -1;
+					result = -1;
 				}
 				else
 				{
-					mask = 1;
+					result = 1;
 				}
 			}
 			else
 			{
-				mask = 2;
+				result = 2;
 			}
 		}
-		return mask;
+		return result;
 	}
 
 	public GameObject getTouchPosition3D (out Vector3 pos)

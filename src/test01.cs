@@ -48,9 +48,9 @@ public class test01 : MonoBehaviour
         Vector3 pos;
         Vector3 mpos = Camera.main.transform.position;
         // Direction from the camera toward the point under the mouse at depth 1.
-        Vector3 fijVec = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1)) - mpos;
+        Vector3 direction = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1)) - mpos;
 
-        switch (GetRayPosition(mpos, fijVec, out pos))
+        switch (GetRayPosition(mpos, direction, out pos))
         {
             case 0:
                 Debug.Log("none...");
@@ -59,7 +59,7 @@ public class test01 : MonoBehaviour
             // surface behind it.
             case -1:
                 mpos = pos;
-                int kekka2 = GetRayPosition(mpos, fijVec, out pos);
+                int kekka2 = GetRayPosition(mpos, direction, out pos);
                 if (kekka2 == 1)
                 {
                     Debug.Log("*******AGAIN: hit Terrain!!!");

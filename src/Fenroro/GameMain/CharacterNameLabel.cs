@@ -50,11 +50,11 @@ namespace Fenroro.GameMain {
 			if (!isPlayer) {
 				pos = target.NameLabelPosition;
 			}
-			Vector3 pos1 = PlayerCamera.Instance.Camera.WorldToScreenPoint(pos);
+			Vector3 screenPos = PlayerCamera.Instance.Camera.WorldToScreenPoint(pos);
 			// Only screen x/y carry over; depth is dropped before mapping into the canvas camera's
 			// space.
-			pos1.z = 0;
-			var worldPoint = canvasCamera.ScreenToWorldPoint(pos1);
+			screenPos.z = 0;
+			var worldPoint = canvasCamera.ScreenToWorldPoint(screenPos);
 			transform.position = worldPoint;
 		}
 

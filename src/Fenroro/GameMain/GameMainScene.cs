@@ -312,7 +312,7 @@ namespace Fenroro.GameMain
 
             // Holds the owner that gave the gem away, which is the side passed to the base check
             // below.
-            IGemOwner get = null;
+            IGemOwner giver = null;
             switch (ownerA != null && ownerB != null ? args.Type : GemTransferType.None)
             {
                 case GemTransferType.AToB:
@@ -320,20 +320,20 @@ namespace Fenroro.GameMain
                     // GetRandomOwnGem is used without a null check.
                     ownerA.GetRandomOwnGem().ChangeOwner(ownerB);
                     ownerA.OnOwnGemTransfered(ownerB);
-                    get = ownerA;
+                    giver = ownerA;
                     break;
                 case GemTransferType.BToA:
                     ownerB.GetRandomOwnGem().ChangeOwner(ownerA);
                     ownerB.OnOwnGemTransfered(ownerA);
-                    get = ownerB;
+                    giver = ownerB;
                     break;
                 default:
                     break;
             }
 
             // 相手チームの基地へ宝石が渡った時のSE
-            if (get != null && get.IsTeamBase &&
-                get.TeamId != CharacterManager.Instance.Player.TeamId)
+            if (giver != null && giver.IsTeamBase &&
+                giver.TeamId != CharacterManager.Instance.Player.TeamId)
             {
                 GameSoundManager.Instance.PlaySE(GameSEId.GemGet);
             }

@@ -94,15 +94,15 @@ namespace Fenroro.GameMain
         /// </summary>
         public static void IncreaseOwnGem(this IGemOwner target, Gem gem)
         {
-            var num = target.GemCount();
-            if (num == 2)
+            var count = target.GemCount();
+            if (count == 2)
             {
                 // もう増やせない。
                 throw new System.InvalidOperationException();
             }
             // With one gem held, the new gem goes into whichever slot is empty, either Gem1 or
             // Gem2.
-            if (num == 0)
+            if (count == 0)
             {
                 target.Gem1 = gem;
             }
@@ -163,10 +163,10 @@ namespace Fenroro.GameMain
                 throw new System.InvalidOperationException();
             }
 
-            var num = gems.Count();
+            var count = gems.Count();
 
             // A lone gem always sits at GemPosition1, even when it is stored in Gem2.
-            if (num == 1)
+            if (count == 1)
             {
                 gem.transform.position = target.GemPosition1;
             }

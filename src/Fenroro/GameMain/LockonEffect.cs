@@ -71,9 +71,9 @@ namespace Fenroro.GameMain
                 v.Image.transform.position = v.Pos + diff;
             }
 
-            Vector3 screenPos = PlayerCamera.Instance.Camera.WorldToViewportPoint(target.position);
+            Vector3 viewportPos = PlayerCamera.Instance.Camera.WorldToViewportPoint(target.position);
             // Hides the effect while the target is behind the player camera (viewport z <= 0).
-            this.root.SetActive(screenPos.z > 0);
+            this.root.SetActive(viewportPos.z > 0);
         }
 
         /// <summary>
@@ -82,12 +82,12 @@ namespace Fenroro.GameMain
         /// </summary>
         private Vector3 GetTargetScreenPosition()
         {
-            var mainCamera = this.canvas.worldCamera;
+            var canvasCamera = this.canvas.worldCamera;
 
             var position = PlayerCamera.Instance.Camera.WorldToScreenPoint(this.target.position);
             position.z = 0;
 
-            return mainCamera.ScreenToWorldPoint(position);
+            return canvasCamera.ScreenToWorldPoint(position);
         }
     }
 }

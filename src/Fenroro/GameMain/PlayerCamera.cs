@@ -70,13 +70,13 @@ namespace Fenroro.GameMain
 
             rotator.UpdateRotation();
 
-            var a = -transform.forward * playerDistance;
+            var cameraOffset = -transform.forward * playerDistance;
 
             // ローカル座標じゃないフォーカス座標
             var focusPos = mainTarget.transform.position + Vector3.up * focusPositionHeight;
 
             // 追尾してくるカメラ座標(ローカル座標ではない)
-            var traceCameraPos = focusPos + a;
+            var traceCameraPos = focusPos + cameraOffset;
 
             // On the first frame it snaps into place with no lerp and resets the child camera's
             // local pose.

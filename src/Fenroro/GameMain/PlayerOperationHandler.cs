@@ -104,8 +104,8 @@ namespace Fenroro.GameMain
 		{
 			worldView.Clicked.AddListener(eventData =>
 			{
-				var platerCam = PlayerCamera.Instance.Camera;
-				var ray = platerCam.ScreenPointToRay(eventData.position);
+				var playerCam = PlayerCamera.Instance.Camera;
+				var ray = playerCam.ScreenPointToRay(eventData.position);
 
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, float.PositiveInfinity, destinationRaycastMask))
