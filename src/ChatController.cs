@@ -44,7 +44,7 @@ public class ChatController : Photon.MonoBehaviour {
 			return;
 
 		// Sent to All, so the sender also gets its own line through the RPC.
-		PUNExtensions.RPC<string>(photonView, SendChatMessage, msg, PhotonTargets.All);
+		photonView.RPC<string>(SendChatMessage, msg, PhotonTargets.All);
 		msg = string.Empty;
 	}
 

@@ -455,7 +455,7 @@ public class ControlCharacter : Photon.MonoBehaviour {
 
 	public void CallStartRolling(Vector3 collidePowerVector, PhotonTargets targets)
 	{
-		PUNExtensions.RPC<Vector3>(photonView, StartRolling, collidePowerVector, targets);
+		photonView.RPC<Vector3>(StartRolling, collidePowerVector, targets);
 	}
 	
 	[PunRPC]
@@ -481,7 +481,7 @@ public class ControlCharacter : Photon.MonoBehaviour {
 
 	public void CallStartHoldon(Vector3 collidePowerVector, PhotonTargets targets)
 	{
-		PUNExtensions.RPC<Vector3>(photonView, StartHoldon, collidePowerVector, targets);
+		photonView.RPC<Vector3>(StartHoldon, collidePowerVector, targets);
 	}
 	
 	[PunRPC]

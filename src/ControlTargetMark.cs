@@ -20,7 +20,7 @@ public class ControlTargetMark : Photon.MonoBehaviour {
 		gmanager = GameManager.Instance;
 		gmain = GameObject.Find ("_Scripts").GetComponent<GameMain> ();
 
-		GameObject obj = Instantiate (_targetMarkObject, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate (_targetMarkObject, Vector3.zero, Quaternion.identity);
 		obj.transform.parent = gameObject.transform;
 		GUIt = obj.GetComponent<GUITexture> ();
 

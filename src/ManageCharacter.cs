@@ -148,7 +148,7 @@ public class ManageCharacter : Photon.MonoBehaviour
 	float getCost(float cost){
 		// Higher Stamina lowers the drain, and 120 or more makes it free. For example, with
 		// Stamina 60 a run costs 13 * 0.5 = 6.5 per second.
-		return cost * (1-Mathf.Clamp01((float)characterInfo.Stamina/120f)) * Time.deltaTime;
+		return cost * (1-Mathf.Clamp01(characterInfo.Stamina/120f)) * Time.deltaTime;
 	}
 	
 	bool isNearBase(GameObject baseObj){
@@ -313,8 +313,7 @@ public class ManageCharacter : Photon.MonoBehaviour
 		Debug.Log("      my Name="+gameObject.name+"     photonView.viewID="+photonView.viewID);
 
 		// This tells StartResult whether the local client owns the scoring character.
-		bool isMy = photonView.isMine;
-		gameMain.StartResult(winTeamID, isMy);
+		gameMain.StartResult(winTeamID, photonView.isMine);
 	}
 	
 	Vector3 calcPowerVector(Vector3 myDirection, ManageCharacter mc, ControlCharacter cc){
@@ -402,8 +401,8 @@ public class ManageCharacter : Photon.MonoBehaviour
 	}
 	
 	bool isChaFlagOwner(GameObject obj){
-		PhotonView mb = obj.GetComponent<PhotonView>();
-		int viewID = mb.viewID;
+		PhotonView view = obj.GetComponent<PhotonView>();
+		int viewID = view.viewID;
 		if(blueFlag.OwnerID == viewID || redFlag.OwnerID == viewID){
 			return true;
 		} else {

@@ -63,8 +63,8 @@ public class SelectCharacter : MonoBehaviour
 	{
         // Only the Y angle is kept, so the model spins on the vertical axis: 30 degrees per second
         // is a full turn every 12 s. This needs charObject to have been set by Start.
-        Vector3 prob = charObject.transform.rotation.eulerAngles;
-        charObject.transform.rotation = Quaternion.Euler(new Vector3(0, prob.y + rotateSpeed * Time.deltaTime, 0));
+        Vector3 angles = charObject.transform.rotation.eulerAngles;
+        charObject.transform.rotation = Quaternion.Euler(new Vector3(0, angles.y + rotateSpeed * Time.deltaTime, 0));
 	}
 
     /// <summary>
@@ -104,7 +104,7 @@ public class SelectCharacter : MonoBehaviour
         }
 
         // Spawned at the origin, turned 180 degrees on Y.
-        charObject = (GameObject)GameObject.Instantiate(SpeciesContainer.Instance.GetPrefab(new SpeciesId(charIndex)), Vector3.zero, Quaternion.Euler(0, 180, 0));
+        charObject = GameObject.Instantiate(SpeciesContainer.Instance.GetPrefab(new SpeciesId(charIndex)), Vector3.zero, Quaternion.Euler(0, 180, 0));
 
         SpeciesVo speciesVo = SpeciesContainer.Instance.GetSpeciesVo(new SpeciesId(charIndex));
 

@@ -116,11 +116,11 @@ public class ShowRanking : MonoBehaviour {
         GameObject obj = null;
         if (i < 3)
         {
-            obj = GameObject.Instantiate(Record[0]) as GameObject;
+            obj = GameObject.Instantiate(Record[0]);
         }
         else
         {
-            obj = GameObject.Instantiate(Record[1]) as GameObject;
+            obj = GameObject.Instantiate(Record[1]);
         }
 
         obj.transform.SetParent(Content, false);

@@ -321,15 +321,15 @@ namespace Fenroro.GameMain
             class NextTeamIdProvider
             {
                 readonly bool createOrDestroy;
-                int redTeamCharcterCount;
-                int blueTeamCharcterCount;
+                int redTeamCharacterCount;
+                int blueTeamCharacterCount;
 
                 public NextTeamIdProvider(bool createOrDestroy, Character[] chars)
                 {
                     this.createOrDestroy = createOrDestroy;
 
-                    redTeamCharcterCount = chars.Where(x => x.TeamId == TeamId.Red).Count();
-                    blueTeamCharcterCount = chars.Where(x => x.TeamId == TeamId.Blue).Count();
+                    redTeamCharacterCount = chars.Where(x => x.TeamId == TeamId.Red).Count();
+                    blueTeamCharacterCount = chars.Where(x => x.TeamId == TeamId.Blue).Count();
                 }
 
                 public TeamId Pull()
@@ -337,37 +337,37 @@ namespace Fenroro.GameMain
                     var newTeamId = GetNextTeamIdCore();
                     if (newTeamId == TeamId.Red)
                     {
-                        redTeamCharcterCount += GetIncermentValue();
+                        redTeamCharacterCount += GetIncrementValue();
                     }
                     else
                     {
-                        blueTeamCharcterCount += GetIncermentValue();
+                        blueTeamCharacterCount += GetIncrementValue();
                     }
 
                     return newTeamId;
                 }
 
-                int GetIncermentValue()
+                int GetIncrementValue()
                 {
                     return createOrDestroy ? 1 : -1;
                 }
 
                 TeamId GetNextTeamIdCore()
                 {
-                    if (redTeamCharcterCount == blueTeamCharcterCount)
+                    if (redTeamCharacterCount == blueTeamCharacterCount)
                     {
                         return (Random.Range(0, 2) == 0 ? TeamId.Red : TeamId.Blue);
                     }
 
                     if (createOrDestroy)
                     {
-                        return (redTeamCharcterCount > blueTeamCharcterCount) ? TeamId.Blue : TeamId.Red;
+                        return (redTeamCharacterCount > blueTeamCharacterCount) ? TeamId.Blue : TeamId.Red;
                     }
                     else
                     {
                         // When destroying, the team with more characters is chosen. Example: red 3
                         // against blue 2 gives Red.
-                        return (redTeamCharcterCount < blueTeamCharcterCount) ? TeamId.Blue : TeamId.Red;
+                        return (redTeamCharacterCount < blueTeamCharacterCount) ? TeamId.Blue : TeamId.Red;
                     }
                 }
             }
@@ -410,8 +410,7 @@ namespace Fenroro.GameMain
                 var obj = HeyPhoton.PhotonProxy
                     .InstantiateSceneObject(prefab.name, position, prefab.transform.rotation);
 
-                var character = obj.GetComponent<Character>();
-                return character;
+                return obj.GetComponent<Character>();
             }
         }
     }

@@ -61,9 +61,9 @@ namespace Fenroro.GameMain {
 			trans.gameObject.SetActive(true);
 			nameText.text = sender;
 			mtext.text = message;
-			trans.transform.SetParent(transform, false);
+			trans.SetParent(transform, false);
 			// The newest entry becomes the first child.
-			trans.transform.SetSiblingIndex(0);
+			trans.SetSiblingIndex(0);
 
 			texts.Enqueue(mtext);
 			// With max 20, the 21st message removes the oldest entry, destroying the parent of its

@@ -111,8 +111,7 @@ namespace Fenroro.GameMain
         /// </summary>
         protected override void OnAwake()
         {
-            var controllType = OptionSetting.ControlType;
-            if (controllType != 1)
+            if (OptionSetting.ControlType != 1)
             {
                 return;
             }
@@ -198,7 +197,7 @@ namespace Fenroro.GameMain
             targetIcon.gameObject.SetActive(true);
             targetIcon.transform.SetParent(transform, false);
 
-            // Any team other than RedTeam is coloured blue. Alpha comes from the prefab.
+            // Any team other than Red is coloured blue. Alpha comes from the prefab.
             var color = target.TeamId == TeamId.Red ? Color.red : Color.blue;
             color.a = targetIcon.Color.a;
             targetIcon.Color = color;

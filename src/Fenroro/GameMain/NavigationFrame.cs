@@ -37,8 +37,7 @@ namespace Fenroro.GameMain
             var enemyGemOwnerType = GetEnemyGemOwnerType(status);
 
             // The message depends on both gem owners and on which team is the ally.
-            var message = this.messageMap.GetMessage(allyGemOwnerType, enemyGemOwnerType, status.AllyTeamId());
-            return message;
+            return this.messageMap.GetMessage(allyGemOwnerType, enemyGemOwnerType, status.AllyTeamId());
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Fenroro.GameMain
         [SerializeField, Range(-90f, 0f)]
         float minXAngle = -30f;
 
-        [SerializeField, Range(-0f, 90f)]
+        [SerializeField, Range(0f, 90f)]
         float maxXAngle = 45f;
 
         [SerializeField]

@@ -111,7 +111,7 @@ namespace Fenroro.GameMain.CharacterComponent
 
             if (bodyPrefab != null)
             {
-                var body = Instantiate(bodyPrefab, transform.position, transform.rotation) as GameObject;
+                var body = Instantiate(bodyPrefab, transform.position, transform.rotation);
                 body.name = bodyName;
                 body.transform.SetParent(transform, true);
             }
