@@ -22,7 +22,6 @@ public class LocomotionPlayer : MonoBehaviour
         {
             // The ranges 0 to 1 and -1 to 1 are scaled to speed 0 to 6 and -180 to 180 degrees.
             JoystickToEvents.Do(transform, Camera.main.transform, ref speed, ref direction);
-            // to the Locomotion.cs.
             this.locomotion.Do(speed * 6, direction * 180);
         }
     }

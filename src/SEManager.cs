@@ -33,22 +33,22 @@ public class SEmanager :  UnityEngine.MonoBehaviour {
 		{
 			switch (cchar.MoveStatus)
 			{
-			case 1:
+			case (int)ControlCharacter.MOVE.WALK:
 				startSE(SEwalk, true);
 				break;
-			case 2:
+			case (int)ControlCharacter.MOVE.RUN:
 				startSE(SErun, true);
 				break;
-			case 3:
+			case (int)ControlCharacter.MOVE.DASH:
 				startSE(SEdash, true);
 				break;
-			case 4:
+			case (int)ControlCharacter.MOVE.ROLLING:
 				startSE(SErolling, true);
 				break;
-			case 5:
+			case (int)ControlCharacter.MOVE.REVIVING:
 				startSE(SEreviving, true);
 				break;
-			// Any other state, attack included, stops the movement sound.
+			// Any other state (idle, hold-on) stops the movement sound.
 			default:
 				GetComponent<AudioSource>().Stop();
 				break;
@@ -57,14 +57,14 @@ public class SEmanager :  UnityEngine.MonoBehaviour {
 		}
 	}
 
-	AudioClip startSE (AudioClip bgm, bool isLoop)
+	AudioClip startSE (AudioClip clip, bool isLoop)
 	{
 		int cindex = GetComponent<ManageCharacter>().MyCharIndex;
 
 		AudioSource audiosource = GetComponent<AudioSource>();
 		// Pitch follows character speed: a speed of 50 gives normal pitch 1.0.
 		audiosource.pitch = Obtanix.SingletonBehaviour<CharacterContainer>.Instance.GetCharacterInfo(cindex).Speed * 0.02f;
-		audiosource.clip = bgm;
+		audiosource.clip = clip;
 		audiosource.loop = isLoop;
 		
 		audiosource.Play();
@@ -73,6 +73,6 @@ public class SEmanager :  UnityEngine.MonoBehaviour {
 		{
 			audiosource.Stop();
 		}
-		return bgm;
+		return clip;
 	}
 }

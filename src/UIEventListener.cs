@@ -18,7 +18,7 @@ public class UIEventListener : UnityEngine.MonoBehaviour
   }
 
 /// <summary>
-/// A non-generic subclass of UnityEvent.
+/// A subclass to instantiate, as Unity declares the generic UnityEvent types abstract.
 /// </summary>
 public class Event<T>:UnityEngine.Events.UnityEvent<T>{}
 public readonly Event<PointerEventData> onPointerDown=new Event<PointerEventData> ();

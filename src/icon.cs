@@ -8,7 +8,7 @@ public class icon : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GetComponent<Animator>().SetInteger("Move", 2);
+        GetComponent<Animator>().SetInteger("Move", (int)ControlCharacter.MOVE.RUN);
     }
 
     // Update is called once per frame

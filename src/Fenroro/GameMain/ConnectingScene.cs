@@ -63,7 +63,7 @@ public class ConnectingScene : MonoBehaviour
                     var stages = new[]{"GameMain0","GameMain1","GameMain2","GameMain3","GameMain4"};
                     // The upper bound is exclusive, so this picks one of the five stage indices 0
                     // to 4.
-                    var nextStage = stages[UnityEngine.Random.Range(0, 5)];
+                    var nextStage = stages[UnityEngine.Random.Range(0, stages.Length)];
 
                     PhotonNetwork.LoadLevel(nextStage);
                 }

@@ -3,8 +3,7 @@ using UnityEngine.Events;
 namespace Fenroro.GameMain
 {
     /// <summary>
-    /// Concrete subclasses, because the Unity serializer cannot serialize generic UnityEvent types
-    /// directly.
+    /// Subclasses to instantiate, as Unity declares the generic UnityEvent types abstract.
     /// </summary>
     public class GameEvent<T> : UnityEvent<T>
     {

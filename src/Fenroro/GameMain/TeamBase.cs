@@ -38,7 +38,7 @@ namespace Fenroro.GameMain
 		public int GemOwnerId
 		{
 			// Bases take fixed negative ids so they cannot share an id with character gem owners.
-			get { return teamId == TeamId.Red ? -100 : -101; }
+			get { return teamId == TeamId.Red ? GemOwnerIds.RedTeamBase : GemOwnerIds.BlueTeamBase; }
 		}
 
 		/// <summary>

@@ -31,8 +31,8 @@ namespace Fenroro.GameMain
 
 		void IPointerUpHandler.OnPointerUp (PointerEventData eventData)
 		{
-			// OnEndDrag normally clears dragging before the release arrives, so this check depends
-			// on the order events are delivered in.
+			// OnPointerUp arrives before OnEndDrag, so after a drag dragging is still set here and
+			// no click is raised.
 			if (!dragging) 
 			{
 				Clicked.Invoke (eventData);
