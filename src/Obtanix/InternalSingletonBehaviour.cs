@@ -28,10 +28,10 @@ public abstract class InternalSingletonBehaviour<T> : MonoBehaviour
     {
         get
         {
-            if ((Object)instance == null)
+            if (instance == null)
             {
                 var found = FindObjectOfType<T>();
-                if ((Object)found == null)
+                if (found == null)
                 {
                     return null;
                 }
@@ -46,7 +46,7 @@ public abstract class InternalSingletonBehaviour<T> : MonoBehaviour
     /// </summary>
     public static bool HasInstance
     {
-        get { return (Object)InternalInstance != null; }
+        get { return InternalInstance != null; }
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ public abstract class InternalSingletonBehaviour<T> : MonoBehaviour
         }
         isSetUp = true;
 
-        if ((Object)instance != null && !ReferenceEquals(instance, this))
+        if (instance != null && !ReferenceEquals(instance, this))
         {
             Destroy(gameObject);
             return;

@@ -6,7 +6,7 @@ namespace GoogleMobileAds.Common
 {
     /// <summary>
     /// Platform banner backend. LoadAd returns nothing, so load results arrive only through the
-    /// events above.
+    /// events below.
     /// </summary>
     internal interface IBannerClient
     {

@@ -76,7 +76,7 @@ namespace Obtanix.Photon.Serialization
                     var value = pi.GetValue(target, null);
                     // Nested ISerializableValue values become nested object[]. DeserializeProperty
                     // reverses this.
-                    if (value != null && SerializableValueType.IsAssignableFrom(value.GetType())) return (object) Serialize(value);
+                    if (value != null && SerializableValueType.IsAssignableFrom(value.GetType())) return Serialize(value);
                     return value;
                 })
                 .ToArray();
